@@ -1,0 +1,49 @@
+using UnityEngine;
+
+/// <summary>
+/// Debug buttons that switch between the snow effects.
+/// </summary>
+public class Snow : MonoBehaviour
+{
+	public GameObject Blizzard;
+	public GameObject FastSnow;
+	public GameObject FluffySnow;
+	
+	// Use this for initialization
+	void Start ()
+    {
+		// All effects start hidden.
+		Blizzard.SetActiveRecursively(false);
+		FastSnow.SetActiveRecursively(false);
+		FluffySnow.SetActiveRecursively(false);
+	}
+
+	void OnGUI ()
+    {
+		// Each button turns one effect on and the others off, so at most one is active.
+		if (GUILayout.Button ("Blizzard"))
+        {
+			Blizzard.SetActiveRecursively(true);
+			FastSnow.SetActiveRecursively(false);
+			FluffySnow.SetActiveRecursively(false);
+		}
+		if (GUILayout.Button ("FastSnow"))
+        {
+			FastSnow.SetActiveRecursively(true);
+			Blizzard.SetActiveRecursively(false);
+			FluffySnow.SetActiveRecursively(false);
+		}
+		if (GUILayout.Button ("FluffySnow"))
+        {
+			FluffySnow.SetActiveRecursively(true);
+			Blizzard.SetActiveRecursively(false);
+			FastSnow.SetActiveRecursively(false);
+		}
+		if (GUILayout.Button ("Close"))
+        {
+			Blizzard.SetActiveRecursively(false);
+			FastSnow.SetActiveRecursively(false);
+			FluffySnow.SetActiveRecursively(false);
+		}
+	}
+}
