@@ -2,7 +2,6 @@ using UnityEngine;
 using Bones2D;
 using System;
 using DG.Tweening;
-using Evtevel;
 
 public class DressUpView : CommonViewManager
 {

@@ -1,7 +1,5 @@
 using UnityEngine;
-using QFramework;
 using DG.Tweening;
-using Evtevel;
 
 public class HairUpController : GamePageManager
 {

@@ -1,9 +1,7 @@
 using UnityEngine;
 using System;
-using QFramework;
 using DG.Tweening;
 using UnityEngine.UI;
-using Evtevel;
 using System.Collections.Generic;
 
 public class HairUpUi : CommonUIManager

@@ -1,6 +1,5 @@
 using UnityEngine;
 using DG.Tweening;
-using Framework;
 using UnityEngine.UI;
 using System;
 

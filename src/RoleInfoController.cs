@@ -1,4 +1,3 @@
-using Framework;
 using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;

@@ -1,4 +1,3 @@
-using Framework;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 using System.Collections.Generic;
-using DG.Tweening.Plugins.Options;
 using Bones2D;
 
 /// <summary>
