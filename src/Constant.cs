@@ -25,15 +25,6 @@ public enum HairUpType
 
 }
 
-public enum TrainingBtnState
-{
-    None,
-    InWait,
-    In,
-    OutWait,
-    Out,
-    Click
-}
 
 public enum HairStep
 {
