@@ -72,6 +72,11 @@ public class AudioManager : MonoBehaviour
         Play(Resources.Load<AudioClip>(path), path, vol, false, false);
     }
 
+    public void PlaySoundEffect(AudioClip clip, float vol = 1f)
+    {
+        Play(clip, clip != null ? clip.name : null, vol, false, false);
+    }
+
     IEnumerator PlayLater(string path, float vol, float delay)
     {
         yield return new WaitForSeconds(delay);
@@ -113,7 +118,7 @@ public class AudioManager : MonoBehaviour
         Stop(t => t.path == path);
     }
 
-    public void PlayBgMusic(AudioClip clip, bool loop)
+    public void PlayBgMusic(AudioClip clip, bool loop = true)
     {
         if (m_bgSource == null)
         {

@@ -38,6 +38,7 @@ namespace UnityEngine
 
 		/// <summary>Takes effect at the end of the frame (or after t seconds).</summary>
 		public static void Destroy(Object obj, float t = 0f) { Runtime.QueueDestroy(obj, t); }
+		public static void DestroyObject(Object obj, float t = 0f) { Destroy(obj, t); }
 		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets = false) { Runtime.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object target)
 		{

@@ -10,6 +10,7 @@ using StbImageWriteSharp;
 
 namespace UnityEngine
 {
+	public enum SpriteMeshType { FullRect, Tight }
 	public enum TextureWrapMode { Repeat, Clamp }
 	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
 	public enum FilterMode { Point, Bilinear, Trilinear }
@@ -122,6 +123,9 @@ namespace UnityEngine
 			m_texture = new Texture2D(width, height);
 		}
 		public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth) { }
+		public static RenderTexture GetTemporary(int width, int height, int depth = 0) { return new RenderTexture(width, height, depth); }
+		public static void ReleaseTemporary(RenderTexture rt) { }
+		public void DiscardContents() { }
 		public bool Create() { return true; }
 		public void Release() { }
 		public bool IsCreated() { return true; }
@@ -159,6 +163,10 @@ namespace UnityEngine
 		public float pixelsPerUnit { get; private set; }
 		public bool packed { get { return false; } }
 		public Bounds bounds { get { return new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0)); } }
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType)
+		{
+			return Create(texture, rect, pivot, pixelsPerUnit);
+		}
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
 		{
 			return new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = texture != null ? texture.name : "" };
@@ -199,6 +207,8 @@ namespace UnityEngine
 	public class TrailRenderer : Renderer
 	{
 		public float time { get; set; } = 5f;
+		public Color startColor { get; set; } = Color.white;
+		public Color endColor { get; set; } = Color.white;
 		public void Clear() { }
 	}
 

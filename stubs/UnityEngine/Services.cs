@@ -191,6 +191,18 @@ namespace UnityEngine
 		public static bool GetKeyDown(KeyCode key) { return false; }
 	}
 
+	public struct LayerMask
+	{
+		/// <summary>Layers are not kept: every name is layer 0.</summary>
+		public static int NameToLayer(string layerName) { return 0; }
+	}
+
+	/// <summary>Immediate-mode GUI: the host draws nothing, so no button is ever pressed.</summary>
+	public static class GUILayout
+	{
+		public static bool Button(string text) { return false; }
+	}
+
 	public enum KeyCode { None = 0, Escape = 27 }
 
 	public static class Physics2D
