@@ -228,7 +228,7 @@ public class CommonUIManager : MonoBehaviour
     /// Copies the template dialog under the same parent, with the same size, at the given anchored
     /// position.
     /// </summary>
-    public Transform CloneShowDialog(string name, Vector2 pos)
+    public Transform CloneShowDialog(string name, Vector2 pos = default(Vector2))
     {
         Transform dialog = Instantiate(showObj.transform);
         dialog.parent = showObj.transform.parent;

@@ -226,7 +226,7 @@ public class CommonViewManager : MonoBehaviour
 		www.Dispose();
 	}
 
-	public void FingerPToPByOne(Vector3 fromPos, Vector3 toPos, bool isShow)
+	public void FingerPToPByOne(Vector3 fromPos, Vector3 toPos, bool isShow = true)
 	{
 		if (!isShow)
 		{
