@@ -65,17 +65,15 @@ public class PluginManager
         {
             OnStartIapEvent();
         }
+        // The store answers later, when its dialog closes; the request ends then, paid or not.
         Store.Purchase(iapId, id =>
         {
             if (OnPurchaseSuccessEvent != null)
             {
                 OnPurchaseSuccessEvent(id);
             }
-        }, id => { });
-        if (OnEndIapEvent != null)
-        {
-            OnEndIapEvent();
-        }
+            EndIap();
+        }, id => EndIap());
     }
 
     public void RestoreAllPurchases()
@@ -90,7 +88,12 @@ public class PluginManager
             {
                 OnRestoreQuerySuccessEvent(ids);
             }
+            EndIap();
         });
+    }
+
+    void EndIap()
+    {
         if (OnEndIapEvent != null)
         {
             OnEndIapEvent();
@@ -98,21 +101,35 @@ public class PluginManager
     }
 
     /// <summary>
-    /// Shows a rewarded video when one is ready and returns true; the reward arrives through
-    /// OnAdsRewardHandler. Otherwise returns false (the cross-promotion is not shown here).
+    /// Shows a rewarded video when one is ready and returns true; once it has played, the reward
+    /// arrives through OnAdsRewardHandler and the video closes. Otherwise the cross-promotion is
+    /// shown in its place and false is returned.
     /// </summary>
     public bool ShowRewardAdOrShowCrossIfRewardNotReady(Action onClosed)
     {
-        return Ads.ShowRewardVideo((item, amount, skipped) =>
+        bool shown = Ads.ShowRewardVideo((item, amount, skipped) =>
         {
             if (OnAdsRewardHandler != null)
             {
                 OnAdsRewardHandler(item, amount, skipped);
+            }
+            if (OnAdsRemoveHandler != null)
+            {
+                OnAdsRemoveHandler(AdType.video);
             }
             if (onClosed != null)
             {
                 onClosed();
             }
         });
+        if (!shown)
+        {
+            Ads.ShowCross();
+        }
+        else if (OnAdsShowHandler != null)
+        {
+            OnAdsShowHandler(AdType.video);
+        }
+        return shown;
     }
 }

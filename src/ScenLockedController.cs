@@ -108,4 +108,10 @@ public class ScenLockedController : MonoBehaviour
         });
       
     }
+
+    // A lock gone with its scene no longer answers the unlock event.
+    void OnDestroy()
+    {
+        Messenger.RemoveListener("EVENT_UNLOCK_LEVEL",Remove);
+    }
 }

@@ -4,5 +4,6 @@ public class SoundEffect : MonoBehaviour
 {
     public void PlaySoundEffect(string path)
     {
+        AudioManager.Instance.PlaySoundEffect(path);
     }
 }

@@ -68,6 +68,7 @@ public class UIButtonDown : MonoBehaviour, IPointerDownHandler
         {
             if (_sound.CompareTo("none") != 0)
             {
+                AudioManager.Instance.PlaySoundEffect(_sound);
                 for (int i = 0; i < this._callBack.Count; i++)
                 {
                     this._callBack[i]();

@@ -1,4 +1,6 @@
-// Prefabs that several scenes load from Resources: the loading screen and the rate-us pop-ups.
+// Prefabs that several scenes load from Resources: the loading screen, the rate-us pop-ups, the
+// coach who speaks in the levels' dialogs and the skill-point pop-up that ends each level.
+using Bones2D;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -43,6 +45,40 @@ namespace Player
 			Kit.Button("BtnRate2", popUp.container, 0, -100, popUp.OnClickRateUs);
 			Kit.Button("BtnClose2", popUp.container, 200, 200, popUp.OnClickClose);
 			return root.gameObject;
+		}
+
+		[Prefab("Coach")]
+		static GameObject Coach()
+		{
+			GameObject coach = Kit.Go("Coach");
+			coach.AddComponent<Armature>();
+			coach.AddComponent<Animator>();
+			return coach;
+		}
+
+		[Prefab("RoleJf")]
+		static GameObject RoleJf()
+		{
+			RectTransform root = Kit.UI("RoleJf", null);
+			RoleJfController jf = root.gameObject.AddComponent<RoleJfController>();
+			jf.maskImg = Kit.UI("Mask", root).gameObject.AddComponent<Image>();
+			jf.container = Kit.UI("Container", root);
+			jf.styleTxt = Kit.UI("StyleTxt", jf.container).gameObject.AddComponent<Text>();
+			jf.FitnessTxt = Kit.UI("FitnessTxt", jf.container).gameObject.AddComponent<Text>();
+			jf.FloorTxt = Kit.UI("FloorTxt", jf.container).gameObject.AddComponent<Text>();
+			jf.styleBar = Bar("StyleBar", jf.container);
+			jf.fitnessBar = Bar("FitnessBar", jf.container);
+			jf.floorBar = Bar("FloorBar", jf.container);
+			jf.bgImgSpr = Kit.UI("Bg", jf.container).gameObject.AddComponent<Image>();
+			Kit.Button("BtnJfClose", jf.container, 0, -300, jf.OnClickClose);
+			return root.gameObject;
+		}
+
+		/// <summary>A progress bar with its fill image.</summary>
+		public static ProgressBar Bar(string name, Transform parent)
+		{
+			ProgressBar bar = Kit.UI(name, parent).gameObject.AddComponent<ProgressBar>();
+			return Kit.Fill(bar);
 		}
 	}
 }

@@ -144,6 +144,8 @@ namespace UnityEngine
 		/// <summary>Presses at a screen point; a UI target gets its pointer-down event.</summary>
 		public static void Press(Vector2 screen, GameObject uiTarget = null)
 		{
+			// A UI element that is hidden or shrunk to nothing is not hit, as Unity's raycast misses it.
+			if (uiTarget != null && (!uiTarget.activeInHierarchy || Mathf.Abs(uiTarget.transform.lossyScale.x * uiTarget.transform.lossyScale.y) < 1e-4f)) uiTarget = null;
 			Trace("press: " + (uiTarget != null ? uiTarget.name : screen.ToString()));
 			Input.mousePosition = screen;
 			Input.s_lastPos = screen;
@@ -189,6 +191,15 @@ namespace UnityEngine
 			}
 			Frame();
 			EventSystem.current.m_over = null;
+		}
+
+		/// <summary>Presses the immediate-mode GUI button with this label: GUILayout.Button(label) is true in the next frame's OnGUI.</summary>
+		public static void PressGUIButton(string label)
+		{
+			Trace("gui button: " + label);
+			GUILayout.s_pressed = label;
+			try { Frame(); }
+			finally { GUILayout.s_pressed = null; }
 		}
 
 		/// <summary>Taps an object: a UI element through its pointer events, a sprite at its place on screen.</summary>

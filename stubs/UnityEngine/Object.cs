@@ -165,7 +165,7 @@ namespace UnityEngine
 		}
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 
-		/// <summary>Finds an active object by name, or by path from a root ("A/B").</summary>
+		/// <summary>Finds an active object by name, or by path from a root ("A/B", "/A").</summary>
 		public static GameObject Find(string name)
 		{
 			foreach (GameObject g in Runtime.LiveObjects())
@@ -176,6 +176,7 @@ namespace UnityEngine
 					string[] parts = name.TrimStart('/').Split(new[] { '/' }, 2);
 					if (g.transform.parent == null && g.name == parts[0])
 					{
+						if (parts.Length == 1) return g;
 						Transform t = g.transform.Find(parts[1]);
 						if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
 					}
@@ -210,6 +211,7 @@ namespace UnityEngine
 		{
 			m_gameObject.SendMessage(methodName, value, options);
 		}
+		public void SendMessage(string methodName, SendMessageOptions options) { m_gameObject.SendMessage(methodName, null, options); }
 	}
 
 	public class Behaviour : Component

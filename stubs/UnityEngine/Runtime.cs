@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's player loop (not Unity's API; internal): object registry,
-// activation and message order (Awake, OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy),
+// activation and message order (Awake, OnEnable, Start, Update, LateUpdate, OnGUI, OnDisable, OnDestroy),
 // coroutines, Invoke, end-of-frame Destroy and Instantiate's copy of a hierarchy.
 using System;
 using System.Collections;
@@ -143,6 +143,8 @@ namespace UnityEngine
 			}
 			foreach (MonoBehaviour mb in Behaviours())
 				if (mb.m_started && mb.isActiveAndEnabled && !mb.m_destroyed) Call(mb, "LateUpdate");
+			foreach (MonoBehaviour mb in Behaviours())
+				if (mb.m_started && mb.isActiveAndEnabled && !mb.m_destroyed) Call(mb, "OnGUI");
 			StepCoroutines(true);
 			foreach (var d in s_destroyQueue.ToArray())
 			{

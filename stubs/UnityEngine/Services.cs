@@ -48,7 +48,8 @@ namespace UnityEngine
 		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 		public static string persistentDataPath { get; internal set; } = Path.Combine(Path.GetTempPath(), "game-data");
 		public static string dataPath { get { return Path.Combine(persistentDataPath, "Data"); } }
-		public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
+		/// <summary>The game's shipped data files, beside the program.</summary>
+		public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
 		public static void OpenURL(string url) { Host.OpenedUrls.Add(url); Host.Trace("url opened: " + url); }
 		public static void Quit() { Host.Trace("quit"); }
 	}
@@ -197,10 +198,11 @@ namespace UnityEngine
 		public static int NameToLayer(string layerName) { return 0; }
 	}
 
-	/// <summary>Immediate-mode GUI: the host draws nothing, so no button is ever pressed.</summary>
+	/// <summary>Immediate-mode GUI: the host draws nothing; a button is pressed only in the frame the host presses it (Host.PressGUIButton).</summary>
 	public static class GUILayout
 	{
-		public static bool Button(string text) { return false; }
+		internal static string s_pressed;
+		public static bool Button(string text) { return text == s_pressed; }
 	}
 
 	public enum KeyCode { None = 0, Escape = 27 }
@@ -220,11 +222,14 @@ namespace UnityEngine
 			}
 			return hits.OrderBy(h => h.distance).ToArray();
 		}
+		/// <summary>Layers are not kept: every collider is on a layer the mask takes.</summary>
+		public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance, int layerMask) { return RaycastAll(origin, direction, distance); }
 		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity)
 		{
 			return RaycastAll(origin, direction, distance).FirstOrDefault();
 		}
 		public static Collider2D OverlapPoint(Vector2 point) { return RaycastAll(point, Vector2.zero, 0).Select(h => h.collider).FirstOrDefault(); }
+		public static Collider2D[] OverlapPointAll(Vector2 point) { return RaycastAll(point, Vector2.zero, 0).Select(h => h.collider).ToArray(); }
 
 		static bool Meets(Bounds b, Vector2 o, Vector2 d, out float t)
 		{

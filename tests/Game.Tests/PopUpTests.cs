@@ -1,0 +1,299 @@
+using System;
+using System.IO;
+using Player;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+	public class PopUpTests : GameTest
+	{
+		/// <summary>A level page's shared part, as each level scene has it: camera, Canvas and the top bar.</summary>
+		static void LoadLevel()
+		{
+			Host.RegisterScene("Level", () => { Kit.Camera(); PopUps.TopBar(Kit.Canvas()); });
+			Load("Level");
+			Run(0.5f);
+		}
+
+		/// <summary>A subclass's way into the pop-up base: it opens a pop-up from Resources with a callback.</summary>
+		class Opener : PopUpUIManager
+		{
+			public static void Open(string resName, Action cb) { Show(resName, cb); }
+		}
+
+		[Theory]
+		[InlineData("BtnYes", "BtnNo", true)]
+		[InlineData("BtnNo", "BtnYes", false)]
+		public void ConfirmReturnsTheFirstAnswerOnceAndCloses(string answer, string other, bool expected)
+		{
+			LoadLevel();
+			string answers = "";
+			ConfirmPopUpController.CreateAlert().Show("Leave?", r => answers += r);
+			Assert.Equal("Leave?", Find("TxtInfo").GetComponent<Text>().text);
+			Run(1);
+			Tap(answer);
+			Tap(other);
+			Assert.Equal("", answers);
+			Run(1);
+			Assert.Equal(expected.ToString(), answers);
+			Assert.Null(Find("ConfirmPopUp(Clone)"));
+			NoExceptions();
+		}
+
+		[Fact]
+		public void YesOnlyConfirmCallsBackAndCloses()
+		{
+			LoadLevel();
+			bool? answer = null;
+			ConfirmPopUpByYesController.CreateAlert().Show(null, r => answer = r);
+			Run(1);
+			Tap("BtnYes");
+			Run(1);
+			Assert.True(answer);
+			Assert.Null(Find("ConfirmPopUpByYes(Clone)"));
+		}
+
+		[Fact]
+		public void TextTipShowsItsTextAndCallsBackOnClose()
+		{
+			LoadLevel();
+			int calls = 0;
+			GameTipAlertPopController.CreateAlert().Show("Pick a dress", 30, () => calls++);
+			Assert.Equal("Pick a dress", Find("Word").GetComponent<Text>().text);
+			Run(1);
+			Tap("BtnOk");
+			Tap("BtnOk");
+			Run(1);
+			Assert.Equal(1, calls);
+			Assert.Null(Find("GameTipAlertPop(Clone)"));
+		}
+
+		[Fact]
+		public void PictureTipCallsBackOnClose()
+		{
+			LoadLevel();
+			int calls = 0;
+			SmallGameTip.CreateAlert().Show("", () => calls++);
+			Run(1);
+			Assert.Equal(Vector3.one, Find("GameTipAlertPopByPic(Clone)/Container").transform.localScale);
+			Tap("BtnOk");
+			Run(1);
+			Assert.Equal(1, calls);
+			Assert.Null(Find("GameTipAlertPopByPic(Clone)"));
+		}
+
+		[Theory]
+		[InlineData("BtnHome", "Word2", "HomePage")]
+		[InlineData("BtnMap", "Word1", "Map")]
+		public void HomeAndMapAskFirstAndLeaveOnYes(string button, string word, string scene)
+		{
+			LoadLevel();
+			Tap(button);
+			Run(1);
+			Assert.True(Find(word).activeSelf);
+			Assert.False(GameManager.Instance.canDrag);
+			Assert.False(Traced("error:"));
+			NoExceptions();
+			Tap("BtnYes");
+			Run(3);
+			Assert.Equal(new[] { "Level", scene }, Host.ScenesLoaded.ToArray());
+			Assert.True(Traced("event: CAMERA_END"));
+		}
+
+		[Fact]
+		public void HomeAnsweredNoStays()
+		{
+			LoadLevel();
+			Tap("BtnHome");
+			Run(1);
+			Tap("BtnNo");
+			Run(3);
+			Assert.Equal(new[] { "Level" }, Host.ScenesLoaded.ToArray());
+			Assert.Null(Find("BackMapAlertPop(Clone)"));
+			Assert.Null(Object.FindObjectOfType<Loading>());
+			Assert.True(GameManager.Instance.canDrag);
+		}
+
+		[Fact]
+		public void TopBarIgnoresTapsWhileClicksAreOff()
+		{
+			LoadLevel();
+			GameManager.Instance.canClick = false;
+			Tap("BtnHome");
+			Tap("BtnCamera");
+			Assert.Null(Find("BackMapAlertPop(Clone)"));
+			Assert.Null(Find("TakePhoto(Clone)"));
+		}
+
+		[Fact]
+		public void CameraSavesAScreenPhotoAndShowsIt()
+		{
+			LoadLevel();
+			Tap("BtnCamera");
+			string[] photos = Directory.GetFiles(dataFolder, "Photo_*.png");
+			Assert.Single(photos);
+			var saved = new Texture2D(1, 1);
+			Assert.True(saved.LoadImage(File.ReadAllBytes(photos[0])));
+			Assert.Equal(Screen.width, saved.width);
+			Assert.Equal(Screen.height, saved.height);
+			Assert.Equal(Screen.height, Find("Photo").GetComponent<RawImage>().texture.height);
+			Assert.True(Traced("event: CAMERA_START"));
+			Run(1);
+			Tap("Close");
+			Run(1);
+			Assert.Null(Find("TakePhoto(Clone)"));
+			Assert.True(Traced("event: CAMERA_END"));
+			NoExceptions();
+		}
+
+		[Fact]
+		public void PopUpBaseButtonsPressInPlaySoundAndCloseWithTheCallback()
+		{
+			LoadLevel();
+			int calls = 0;
+			Opener.Open("TakePhoto", () => calls++);
+			Run(1);
+			Assert.Equal(Vector3.one, Find("PopUp").transform.localScale);
+			GameObject confirm = Find("Confirm");
+			Host.Press(Host.ScreenPointOf(confirm), confirm);
+			Run(0.2f);
+			Assert.Equal(0.9f, confirm.transform.localScale.x, 3);
+			Assert.True(Traced("sound: button_common"));
+			Assert.True(Traced("sound: pop_up_close"));
+			Host.Release();
+			Run(0.2f);
+			Assert.Equal(1f, confirm.transform.localScale.x, 3);
+			Assert.Equal(0, calls);
+			Run(1);
+			Assert.Equal(1, calls);
+			Assert.Null(Find("TakePhoto(Clone)"));
+		}
+
+		[Fact]
+		public void LevelSelectFlipsTheCardAndLoadsItsLevel()
+		{
+			LoadLevel();
+			LevelSelectPopup.Show();
+			Run(0.5f);
+			Tap("L2");
+			Run(1.5f);
+			Assert.NotNull(Find("L2").transform.Find("Image"));
+			Tap("L2");
+			Run(1.2f);
+			Transform card = Find("L2").transform;
+			Assert.Null(card.Find("Image"));
+			Animator character = card.GetComponentInChildren<Animator>();
+			Assert.True(character.enabled);
+			Assert.StartsWith("anim", character.currentState);
+			Assert.True(Traced("sound: map dress up"));
+			Run(3);
+			Assert.Equal(new[] { "Level", "Training" }, Host.ScenesLoaded.ToArray());
+			NoExceptions();
+		}
+
+		[Fact]
+		public void SecondRateUsRatesRecordsAndCloses()
+		{
+			Load("HomePage");
+			Run(13);
+			Tap("BtnRateUs");
+			Run(1.2f);
+			Tap("BtnClose");
+			Run(2);
+			Tap("BtnRate2");
+			Assert.Equal(1, CountTraced("sdk: rateUs"));
+			Assert.Equal(1, PlayerPrefs.GetInt("Rateused"));
+			Assert.Equal(1, PlayerPrefs.GetInt("rateUsOk"));
+			Tap("BtnClose2");
+			Tap("BtnRate2");
+			Run(1);
+			Assert.Equal(1, CountTraced("sdk: rateUs"));
+			Assert.Null(Find("RateUsPopUp2(Clone)"));
+		}
+
+		[Fact]
+		public void ScrollArrowsStepTheirScrollRectUntilTheEdge()
+		{
+			LoadLevel();
+			ScrollRect scroll = Kit.UI("List", Find("Canvas").transform).gameObject.AddComponent<ScrollRect>();
+			ScrollButtonController up = Kit.Button("UpBtn", scroll.transform, 0, 200).gameObject.AddComponent<ScrollButtonController>();
+			up.scrollRect = scroll;
+			up.disY = 0.25f;
+			Run(0.1f);
+			Tap("UpBtn");
+			Run(0.5f);
+			Assert.Equal(0.75f, scroll.verticalNormalizedPosition, 3);
+			scroll.verticalNormalizedPosition = 0;
+			Tap("UpBtn");
+			Run(0.5f);
+			Assert.Equal(0f, scroll.verticalNormalizedPosition);
+		}
+
+		[Fact]
+		public void MoreGamesBouncesOnATapButNotUnderUI()
+		{
+			LoadLevel();
+			SpriteRenderer more = Kit.Sprite("MoreGame", null, 2, 3, 1, 1);
+			more.gameObject.AddComponent<MoreGameAnim>();
+			Host.Press(Host.ScreenPointOf(more.gameObject), Find("TopBar"));
+			Host.Release();
+			Run(0.2f);
+			Assert.Equal(1f, more.transform.localScale.x);
+			Tap("MoreGame");
+			Run(0.1f);
+			Assert.InRange(more.transform.localScale.x, 1.02f, 1.0701f);
+			Run(0.4f);
+			Assert.Equal(1f, more.transform.localScale.x, 3);
+			Assert.True(Traced("sound: button_common"));
+		}
+
+		[Fact]
+		public void AnimationAudiosPlaysTheClipItsIndexLandsOn()
+		{
+			LoadLevel();
+			AnimationAudios audios = Kit.Go<AnimationAudios>("Girl");
+			audios.clips = new[] { new AudioClip { name = "step" }, new AudioClip { name = "jump" } };
+			Run(0.1f);
+			audios.playIndex = 1.4f;
+			Run(0.1f);
+			Assert.False(Traced("sound: jump"));
+			audios.playIndex = 1;
+			Run(0.1f);
+			Assert.True(audios.GetComponent<AudioSource>().isPlaying);
+			Assert.True(Traced("sound: jump"));
+			audios.StopAudio();
+			audios.playIndex = 0;
+			Run(0.1f);
+			Assert.False(Traced("sound: step"));
+			audios.ResumeAudio();
+			Assert.True(Traced("sound: step"));
+		}
+
+		[Fact]
+		public void AnimationSoundEventPlaysItsSound()
+		{
+			LoadLevel();
+			Kit.Go<SoundEffect>("Coach").SendMessage("PlaySoundEffect", "VO/common/click1");
+			Assert.True(Traced("sound: click1"));
+		}
+
+		[Fact]
+		public void SnowButtonsShowOneEffectAtATime()
+		{
+			LoadLevel();
+			Snow snow = Kit.Go<Snow>("Snow");
+			Kit.Fill(snow);
+			Run(0.1f);
+			Assert.False(snow.FastSnow.activeSelf);
+			Host.PressGUIButton("Blizzard");
+			Host.PressGUIButton("FastSnow");
+			Assert.True(snow.FastSnow.activeSelf);
+			Assert.False(snow.Blizzard.activeSelf || snow.FluffySnow.activeSelf);
+			Host.PressGUIButton("Close");
+			Assert.False(snow.FastSnow.activeSelf);
+		}
+	}
+}
