@@ -24,7 +24,7 @@ namespace Player
 			return Go(name, parent, x, y).AddComponent<T>();
 		}
 
-		/// <summary>A UI object (RectTransform), at an anchored position in screen pixels from its parent.</summary>
+		/// <summary>A UI object (RectTransform), at an anchored position (screen pixels on the canvas) from its parent.</summary>
 		public static RectTransform UI(string name, Transform parent, float x = 0, float y = 0)
 		{
 			GameObject g = Go(name, parent, x, y);
@@ -49,12 +49,18 @@ namespace Player
 			return sr;
 		}
 
-		/// <summary>The scene's "Canvas"-tagged overlay canvas, centred on the screen so UI positions are screen pixels.</summary>
+		/// <summary>
+		/// The scene's "Canvas"-tagged canvas, rendered by the main camera as the game's canvases are
+		/// (Screen Space - Camera): centred on the camera and scaled so one UI unit is one screen pixel.
+		/// </summary>
 		public static Transform Canvas()
 		{
-			RectTransform c = UI("Canvas", null, Screen.width / 2f, Screen.height / 2f);
+			RectTransform c = UI("Canvas", null);
 			c.gameObject.tag = "Canvas";
-			c.gameObject.AddComponent<Canvas>();
+			Canvas canvas = c.gameObject.AddComponent<Canvas>();
+			canvas.renderMode = RenderMode.ScreenSpaceCamera;
+			canvas.worldCamera = UnityEngine.Camera.main;
+			c.localScale = Vector3.one * (2 * 5.68f / Screen.height);
 			c.sizeDelta = new Vector2(Screen.width, Screen.height);
 			return c;
 		}

@@ -11,8 +11,9 @@ namespace Player
 		[Prefab("Loading")]
 		static GameObject Loading()
 		{
-			RectTransform root = Kit.UI("Loading", null, Screen.width / 2f, Screen.height / 2f);
+			RectTransform root = Kit.UI("Loading", null);
 			root.gameObject.AddComponent<Canvas>();
+			root.localScale = Vector3.one * (2 * 5.68f / Screen.height);
 			Loading loading = root.gameObject.AddComponent<Loading>();
 			loading.canvasGroup = root.gameObject.AddComponent<CanvasGroup>();
 			Kit.UI("Spinner", root).gameObject.AddComponent<LoadingRotateBySelf>();

@@ -131,10 +131,10 @@ namespace UnityEngine
 		#region pointer
 		static bool IsUI(GameObject g) { return g.transform is RectTransform; }
 
-		/// <summary>Where an object is on screen: UI positions are screen pixels (an overlay canvas at the screen's centre); sprites go through the main camera.</summary>
+		/// <summary>Where an object is on screen, through the main camera (the canvases are rendered by it).</summary>
 		public static Vector2 ScreenPointOf(GameObject g)
 		{
-			if (IsUI(g)) return g.transform.position;
+			if (IsUI(g)) return WorldToScreen(g.transform.position);
 			Collider2D col = g.GetComponent<Collider2D>();
 			Vector3 world = col != null ? col.bounds.center : g.transform.position;
 			return Camera.main != null ? (Vector2)Camera.main.WorldToScreenPoint(world) : (Vector2)world;
@@ -145,7 +145,7 @@ namespace UnityEngine
 		public static void Press(Vector2 screen, GameObject uiTarget = null)
 		{
 			// A UI element that is hidden or shrunk to nothing is not hit, as Unity's raycast misses it.
-			if (uiTarget != null && (!uiTarget.activeInHierarchy || Mathf.Abs(uiTarget.transform.lossyScale.x * uiTarget.transform.lossyScale.y) < 1e-4f)) uiTarget = null;
+			if (uiTarget != null && (!uiTarget.activeInHierarchy || Shrunk(uiTarget.transform))) uiTarget = null;
 			Trace("press: " + (uiTarget != null ? uiTarget.name : screen.ToString()));
 			Input.mousePosition = screen;
 			Input.s_lastPos = screen;
@@ -155,6 +155,13 @@ namespace UnityEngine
 			EventSystem.current.m_over = uiTarget;
 			if (uiTarget != null) Send<IPointerDownHandler>(uiTarget, h => h.OnPointerDown(Data(screen)));
 			Frame();
+		}
+
+		static bool Shrunk(Transform t)
+		{
+			for (; t != null; t = t.parent)
+				if (Mathf.Abs(t.localScale.x) < 1e-3f || Mathf.Abs(t.localScale.y) < 1e-3f) return true;
+			return false;
 		}
 
 		/// <summary>Moves the held pointer; a pressed UI element gets its drag events.</summary>

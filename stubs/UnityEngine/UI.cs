@@ -70,8 +70,9 @@ namespace UnityEngine.EventSystems
 		public int pointerId { get; set; }
 		public int clickCount { get; set; } = 1;
 		public bool dragging { get; set; }
-		public Camera pressEventCamera { get { return null; } }
-		public Camera enterEventCamera { get { return null; } }
+		/// <summary>The camera that renders the canvases (they are Screen Space - Camera here).</summary>
+		public Camera pressEventCamera { get { return Camera.main; } }
+		public Camera enterEventCamera { get { return Camera.main; } }
 	}
 
 	public interface IEventSystemHandler { }
@@ -241,10 +242,10 @@ namespace UnityEngine
 {
 	public static class RectTransformUtility
 	{
-		/// <summary>Screen point to the rect's local space, with the canvas as a screen-space overlay.</summary>
+		/// <summary>Screen point to the rect's local space: through the camera, or as world pixels with none (an overlay canvas).</summary>
 		public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
 		{
-			localPoint = rect.InverseTransformPoint(screenPoint);
+			localPoint = rect.InverseTransformPoint(cam != null ? cam.ScreenToWorldPoint(screenPoint) : (Vector3)screenPoint);
 			return true;
 		}
 	}
