@@ -33,7 +33,7 @@ public class MakeUpUi : CommonUIManager
     bool m_star;
 
     /// <summary>
-    /// The painting tools (brushes, pencils, lens) taken from the second menu.
+    /// The painting tools (brushes, pencils) that the second menu's icons take out.
     /// </summary>
     public List<GameObject> tools;
 
@@ -68,7 +68,6 @@ public class MakeUpUi : CommonUIManager
         buttonFinish.transform.DOLocalMoveX(60f, 0.5f).SetEase(Ease.InBack).OnComplete(() =>
         {
             HideFirSelect();
-            HideTool();
             // Make-up is level 2, so finishing it opens level 3; a higher saved level is kept.
             if (PlayerPrefs.GetInt("OpenLv", 1) < 3)
             {
@@ -194,13 +193,12 @@ public class MakeUpUi : CommonUIManager
 
     /// <summary>
     /// Puts every painting tool away, so no stroke can go on while a layer is reset or a menu
-    /// closes.
+    /// closes. A tool still sliding back from a drag finishes its slide while hidden.
     /// </summary>
     public void HideTool()
     {
         foreach (var tool in tools)
         {
-            tool.transform.DOKill();
             tool.SetActive(false);
         }
     }

@@ -10,6 +10,8 @@ public class UITouchScale : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
     public float pressScale = 0.9f;
     private Vector3 m_scale;
     private bool m_pressed;
+    // Until the spring-back ends, the button is not at its rest scale, so a new press keeps the old one.
+    private float m_backUntil;
 
     public void OnPointerDown(PointerEventData eventData)
     {
@@ -17,7 +19,7 @@ public class UITouchScale : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
         {
             return;
         }
-        if (!m_pressed)
+        if (!m_pressed && Time.time >= m_backUntil)
         {
             m_scale = transform.localScale;
         }
@@ -33,6 +35,7 @@ public class UITouchScale : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
             return;
         }
         m_pressed = false;
+        m_backUntil = Time.time + 0.1f;
         transform.DOKill();
         transform.DOScale(m_scale, 0.1f);
     }

@@ -117,13 +117,14 @@ namespace Player
 			return g;
 		}
 
-		/// <summary>The camera's photo pop-up: its own canvas, a mask, and the panel with the photo and its buttons.</summary>
+		/// <summary>The camera's photo pop-up: its own canvas (rendered by the main camera, which Show gives it), a mask, and the panel with the photo and its buttons.</summary>
 		[Prefab("TakePhoto")]
 		static GameObject Photo()
 		{
-			RectTransform root = Kit.UI("TakePhoto", null, Screen.width / 2f, Screen.height / 2f);
+			RectTransform root = Kit.UI("TakePhoto", null);
 			root.sizeDelta = new Vector2(Screen.width, Screen.height);
-			root.gameObject.AddComponent<Canvas>();
+			root.localScale = Vector3.one * (2 * 5.68f / Screen.height);
+			root.gameObject.AddComponent<Canvas>().renderMode = RenderMode.ScreenSpaceCamera;
 			root.gameObject.AddComponent<TakePhoto>();
 			Mask(root);
 			RectTransform popUp = Kit.UI("PopUp", root);

@@ -67,6 +67,8 @@ namespace Player
 			jf.styleTxt = Kit.UI("StyleTxt", jf.container).gameObject.AddComponent<Text>();
 			jf.FitnessTxt = Kit.UI("FitnessTxt", jf.container).gameObject.AddComponent<Text>();
 			jf.FloorTxt = Kit.UI("FloorTxt", jf.container).gameObject.AddComponent<Text>();
+			// Each level label sparkles when its skill levels up.
+			foreach (Text t in new[] { jf.styleTxt, jf.FitnessTxt, jf.FloorTxt }) t.gameObject.AddComponent<ParticleSystem>();
 			jf.styleBar = Bar("StyleBar", jf.container);
 			jf.fitnessBar = Bar("FitnessBar", jf.container);
 			jf.floorBar = Bar("FloorBar", jf.container);

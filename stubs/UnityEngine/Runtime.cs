@@ -19,6 +19,7 @@ namespace UnityEngine
 		internal static bool buildingAsset;
 		internal static bool suspendWake;
 		internal static int frame;
+		static float s_fixedTime;
 
 		class InvokeCall { public MonoBehaviour mb; public string method; public float time; public float repeat; }
 
@@ -28,7 +29,7 @@ namespace UnityEngine
 			foreach (GameObject g in LiveObjects())
 				if (g.transform.m_parent == null) DestroyNow(g);
 			s_objects.Clear(); s_coroutines.Clear(); s_invokes.Clear(); s_destroyQueue.Clear();
-			buildingAsset = suspendWake = false; frame = 0;
+			buildingAsset = suspendWake = false; frame = 0; s_fixedTime = 0;
 		}
 
 		internal static void Register(GameObject go) { if (!go.m_isAsset) s_objects.Add(go); }
@@ -132,6 +133,16 @@ namespace UnityEngine
 				mb.m_started = true;
 				Call(mb, "Start");
 			}
+			// FixedUpdate: one call per fixed step of game time passed, deltaTime the fixed step inside.
+			float frameDelta = Time.deltaTime;
+			while (Time.fixedDeltaTime > 0 && s_fixedTime + Time.fixedDeltaTime <= Time.time)
+			{
+				s_fixedTime += Time.fixedDeltaTime;
+				Time.deltaTime = Time.fixedDeltaTime;
+				foreach (MonoBehaviour mb in Behaviours())
+					if (mb.m_started && mb.isActiveAndEnabled && !mb.m_destroyed) Call(mb, "FixedUpdate");
+			}
+			Time.deltaTime = frameDelta;
 			foreach (MonoBehaviour mb in Behaviours())
 				if (mb.m_started && mb.isActiveAndEnabled && !mb.m_destroyed) Call(mb, "Update");
 			StepCoroutines(false);

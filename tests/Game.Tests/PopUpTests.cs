@@ -90,6 +90,7 @@ namespace Game.Tests
 		[InlineData("BtnMap", "Word1", "Map")]
 		public void HomeAndMapAskFirstAndLeaveOnYes(string button, string word, string scene)
 		{
+			Host.RegisterScene(scene, () => { });
 			LoadLevel();
 			Tap(button);
 			Run(1);
@@ -98,7 +99,7 @@ namespace Game.Tests
 			Assert.False(Traced("error:"));
 			NoExceptions();
 			Tap("BtnYes");
-			Run(3);
+			Run(1);
 			Assert.Equal(new[] { "Level", scene }, Host.ScenesLoaded.ToArray());
 			Assert.True(Traced("event: CAMERA_END"));
 		}
@@ -135,10 +136,11 @@ namespace Game.Tests
 			Tap("BtnCamera");
 			string[] photos = Directory.GetFiles(dataFolder, "Photo_*.png");
 			Assert.Single(photos);
-			var saved = new Texture2D(1, 1);
-			Assert.True(saved.LoadImage(File.ReadAllBytes(photos[0])));
-			Assert.Equal(Screen.width, saved.width);
-			Assert.Equal(Screen.height, saved.height);
+			// The PNG header gives the picture's size: width and height, big-endian, at bytes 16 and 20.
+			byte[] png = File.ReadAllBytes(photos[0]);
+			Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, png[..4]);
+			Assert.Equal(Screen.width, png[18] << 8 | png[19]);
+			Assert.Equal(Screen.height, png[22] << 8 | png[23]);
 			Assert.Equal(Screen.height, Find("Photo").GetComponent<RawImage>().texture.height);
 			Assert.True(Traced("event: CAMERA_START"));
 			Run(1);
@@ -173,8 +175,26 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void QuickSecondPressShrinksFromTheRestScale()
+		{
+			LoadLevel();
+			GameObject button = Kit.UI("Btn", Find("Canvas").transform).gameObject;
+			button.AddComponent<UITouchScale>();
+			Vector2 at = Host.ScreenPointOf(button);
+			Host.Press(at, button);
+			Host.Release();
+			Host.Press(at, button);
+			Run(0.2f);
+			Assert.Equal(0.9f, button.transform.localScale.x, 3);
+			Host.Release();
+			Run(0.2f);
+			Assert.Equal(1f, button.transform.localScale.x, 3);
+		}
+
+		[Fact]
 		public void LevelSelectFlipsTheCardAndLoadsItsLevel()
 		{
+			Host.RegisterScene("Training", () => { });
 			LoadLevel();
 			LevelSelectPopup.Show();
 			Run(0.5f);
