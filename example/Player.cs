@@ -1,6 +1,6 @@
 // The player: Unity would load a scene file; this does the host's part and no more. It registers
 // the scene builders and prefabs, loads the first scene, runs the steps and prints the trace.
-//   dotnet run --project example -- [SCENE] [STEP...]   (steps: wait:S, tap:NAME, drag:NAME:X,Y, drag:NAME:OTHER)
+//   dotnet run --project example -- [SCENE] [STEP...]   (steps: wait:S, tap:NAME, type:NAME:TEXT, drag:NAME:X,Y, drag:NAME:OTHER)
 using System;
 using System.Globalization;
 using System.IO;
@@ -42,7 +42,7 @@ namespace Player
 			}
 		}
 
-		/// <summary>Runs one step: wait:S, tap:NAME, drag:NAME:X,Y (a UI element in screen pixels, a sprite in world units) or drag:NAME:OTHER.</summary>
+		/// <summary>Runs one step: wait:S, tap:NAME, type:NAME:TEXT (into an input field), drag:NAME:X,Y (a UI element in screen pixels, a sprite in world units) or drag:NAME:OTHER.</summary>
 		public static void Step(string step)
 		{
 			string[] parts = step.Split(new[] { ':' }, 3);
@@ -53,6 +53,9 @@ namespace Player
 					break;
 				case "tap":
 					Host.Tap(Need(parts[1]));
+					break;
+				case "type":
+					Need(parts[1]).GetComponent<UnityEngine.UI.InputField>().text = parts[2];
 					break;
 				case "drag":
 					GameObject g = Need(parts[1]);

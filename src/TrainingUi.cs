@@ -141,7 +141,7 @@ public class TrainingUi : CommonUIManager
         }
     }
 
-    void OnDestory ()
+    void OnDestroy ()
     {
         Input.multiTouchEnabled = false;
     }
@@ -795,7 +795,8 @@ public class TrainingUi : CommonUIManager
             if (resut)
             {
                 // Replay resets the score and the bar and reruns the countdown. The difficulty
-                // timings chosen before are kept.
+                // timings chosen before are kept; the new round can end again.
+                m_isFinish = false;
                 m_compeleteCur = 0;
                 bar.transform.Find ("txt/cur").GetComponent<Text> ().text = m_compeleteCur.ToString ();
                 bar.progress = 0;

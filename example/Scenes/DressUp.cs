@@ -26,6 +26,7 @@ namespace Player
 		{
 			Kit.Camera();
 			Transform canvas = Kit.Canvas();
+			PopUps.TopBar(canvas);
 
 			DressUpController controller = Kit.Go<DressUpController>("DressUpController");
 			controller.preLoadTextures = new[]

@@ -27,6 +27,7 @@ namespace Player
 		{
 			Kit.Camera();
 			Transform canvas = Kit.Canvas();
+			PopUps.TopBar(canvas);
 
 			HairUpController controller = Kit.Go<HairUpController>("HairUpController");
 			controller.preLoadTextures = new[]

@@ -53,7 +53,8 @@ namespace Player
 			view.ShoesHRFrame = Slot<SpriteFrame>("shoe_hr_05", slots);
 			view.ShoesQLFrame = Slot<SpriteFrame>("fool_ql_05", slots);
 			view.ShoesQRFrame = Slot<SpriteFrame>("fool_qr_05", slots);
-			view.moreGameTrans = Kit.Go("MoreGame", view.transform, 3, 4).transform;
+			view.moreGameTrans = Kit.Sprite("MoreGame", view.transform, 3, 4, 1.2f, 1.2f).transform;
+			view.moreGameTrans.gameObject.AddComponent<MoreGameAnim>();
 			Kit.Fill(view);
 
 			HomeUI ui = Kit.Go<HomeUI>("HomeUI", canvas);

@@ -231,8 +231,8 @@ namespace UnityEngine
 		static System.Random s_random = new System.Random();
 		/// <summary>The host may seed it so that a run can be repeated.</summary>
 		public static void InitState(int seed) { s_random = new System.Random(seed); }
-		/// <summary>Upper bound excluded for ints (and min returned when max &lt;= min), included for floats.</summary>
-		public static int Range(int min, int max) { return max <= min ? min : s_random.Next(min, max); }
+		/// <summary>For ints min is included and max excluded (with max below min, max is excluded and min included); floats include both.</summary>
+		public static int Range(int min, int max) { return max == min ? min : max > min ? s_random.Next(min, max) : s_random.Next(max + 1, min + 1); }
 		public static float Range(float min, float max) { return min + (float)s_random.NextDouble() * (max - min); }
 		public static float value { get { return (float)s_random.NextDouble(); } }
 	}
