@@ -65,6 +65,24 @@ namespace Player
 			return c;
 		}
 
+		/// <summary>
+		/// The dialog template a UI clones for each speaker (CommonUIManager.CloneShowDialog): the
+		/// character's place and the bubble, closed, with its tails and text.
+		/// </summary>
+		public static RectTransform DialogTemplate(Transform parent, float x = 0, float y = 0)
+		{
+			RectTransform template = UI("ShowObj", parent, x, y);
+			template.sizeDelta = new Vector2(400, 300);
+			UI("Caracter", template);
+			RectTransform dialog = UI("Dialog", template);
+			dialog.localScale = Vector3.zero;
+			foreach (string part in new[] { "Up", "Down", "Left", "Right" }) UI(part, dialog);
+			RectTransform txt = UI("Txt", dialog);
+			txt.gameObject.AddComponent<TextMesh>();
+			txt.gameObject.AddComponent<MeshRenderer>();
+			return template;
+		}
+
 		/// <summary>The main camera and the sprite layer's input manager.</summary>
 		public static Camera Camera()
 		{

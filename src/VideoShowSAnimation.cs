@@ -205,6 +205,7 @@ public class VideoShowSAnimation : MonoBehaviour {
         Directory.Delete(SAVEMOVIE1PATH, true);
         Directory.CreateDirectory(SAVEMOVIE1PATH);
         PlayerPrefs.SetInt("Movie1", 0);
+        m_video1Count = 0;
         this.playBtn1.gameObject.SetActive(false);
         this.deleteBtn1.gameObject.SetActive(false);
         this.mCurFrame = 0;
@@ -219,6 +220,7 @@ public class VideoShowSAnimation : MonoBehaviour {
         Directory.Delete(SAVEMOVIE2PATH, true);
         Directory.CreateDirectory(SAVEMOVIE2PATH);
         PlayerPrefs.SetInt("Movie2", 0);
+        m_video2Count = 0;
         this.playBtn2.gameObject.SetActive(false);
         this.deleteBtn2.gameObject.SetActive(false);
         this.mCurFrame = 0;

@@ -41,17 +41,7 @@ namespace Player
 
 			// The dialog template the view clones for each speaker; its bubble starts closed.
 			RectTransform dialogs = Kit.UI("Dialogs", canvas, 0, 200);
-			RectTransform template = Kit.UI("ShowObj", dialogs);
-			template.sizeDelta = new Vector2(400, 300);
-			RectTransform dialog = Kit.UI("Dialog", template);
-			dialog.localScale = Vector3.zero;
-			Kit.UI("Up", dialog);
-			Kit.UI("Down", dialog);
-			Kit.UI("Left", dialog);
-			Kit.UI("Right", dialog);
-			RectTransform txt = Kit.UI("Txt", dialog);
-			txt.gameObject.AddComponent<TextMesh>();
-			txt.gameObject.AddComponent<MeshRenderer>();
+			RectTransform template = Kit.DialogTemplate(dialogs);
 			view.showObj = template.gameObject;
 
 			Button show = Kit.Button("BtnShow", canvas, 0, 0, view.NoSeeShow);

@@ -56,15 +56,7 @@ namespace Player
 			ui.gameObject.AddComponent<RectTransform>();
 
 			// The coach's dialog template, cloned by CloneShowDialog; the bubble starts closed.
-			RectTransform template = Kit.UI("ShowObj", ui.transform, 0, -2000);
-			template.sizeDelta = new Vector2(400, 300);
-			Kit.UI("Caracter", template);
-			RectTransform dialog = Kit.UI("Dialog", template);
-			dialog.localScale = Vector3.zero;
-			foreach (string part in new[] { "Up", "Down", "Left", "Right" }) Kit.UI(part, dialog);
-			RectTransform txt = Kit.UI("Txt", dialog);
-			txt.gameObject.AddComponent<TextMesh>();
-			txt.gameObject.AddComponent<MeshRenderer>();
+			RectTransform template = Kit.DialogTemplate(ui.transform, 0, -2000);
 			ui.showObj = template.gameObject;
 
 			// The side buttons the coach hides while he speaks.

@@ -150,7 +150,7 @@ namespace Player
 
 			HairUpUi ui = Kit.Go<HairUpUi>("HairUpUi", canvas);
 			ui.gameObject.AddComponent<RectTransform>();
-			ui.showObj = DialogTemplate(ui.transform);
+			ui.showObj = Kit.DialogTemplate(ui.transform, 0, -2000).gameObject;
 			ui.hideObj1 = Hidden(Kit.UI("HideObj1", ui.transform, -300, 500).gameObject);
 			ui.hideObj2 = Hidden(Kit.UI("HideObj2", ui.transform, -180, 500).gameObject);
 			ui.hideObj3 = Hidden(Kit.UI("HideObj3", ui.transform, -60, 500).gameObject);
@@ -247,20 +247,6 @@ namespace Player
 			if (locked) tool.color = Locked;
 			Tick(slot);
 			return tool;
-		}
-
-		static GameObject DialogTemplate(Transform parent)
-		{
-			RectTransform template = Kit.UI("ShowObj", parent, 0, -2000);
-			template.sizeDelta = new Vector2(400, 300);
-			Kit.UI("Caracter", template);
-			RectTransform dialog = Kit.UI("Dialog", template);
-			dialog.localScale = Vector3.zero;
-			foreach (string part in new[] { "Up", "Down", "Left", "Right" }) Kit.UI(part, dialog);
-			RectTransform txt = Kit.UI("Txt", dialog);
-			txt.gameObject.AddComponent<TextMesh>();
-			txt.gameObject.AddComponent<MeshRenderer>();
-			return template.gameObject;
 		}
 
 		/// <summary>A second-menu bar, parked off screen: its reset button, then items item_1..item_count (from iconFrom on with a colour Icon).</summary>

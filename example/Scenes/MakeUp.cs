@@ -108,18 +108,7 @@ namespace Player
 			ui.contactDoneObj = Entry("BtnContact", ui, 6, ui.OnContactSelect);
 
 			// The coach's dialog template, cloned by CoatchD1; its bubble starts closed.
-			RectTransform template = Kit.UI("ShowObj", ui.transform, 2000, 0);
-			template.sizeDelta = new Vector2(400, 300);
-			RectTransform dialog = Kit.UI("Dialog", template);
-			dialog.localScale = Vector3.zero;
-			Kit.UI("Up", dialog);
-			Kit.UI("Down", dialog);
-			Kit.UI("Left", dialog);
-			Kit.UI("Right", dialog);
-			RectTransform txt = Kit.UI("Txt", dialog);
-			txt.gameObject.AddComponent<TextMesh>();
-			txt.gameObject.AddComponent<MeshRenderer>();
-			Kit.UI("Caracter", template);
+			RectTransform template = Kit.DialogTemplate(ui.transform, 2000, 0);
 			ui.showObj = template.gameObject;
 			Kit.Fill(ui);
 			ui.hideObj1.SetActive(false);

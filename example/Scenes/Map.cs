@@ -79,7 +79,8 @@ namespace Player
 			foreach (GameObject g in new[] { ui.hideObj1, ui.hideObj2, ui.hideObj3, ui.hideObj4 }) g.SetActive(false);
 			ui.clickBc2dList = new System.Collections.Generic.List<BoxCollider2D>();
 			foreach (Armature a in view.lvArmList) ui.clickBc2dList.Add(a.transform.parent.GetComponent<BoxCollider2D>());
-			ui.showObj = DialogTemplate(canvas);
+			ui.showObj = Kit.DialogTemplate(Kit.UI("Dialogs", canvas)).gameObject;
+			ui.showObj.SetActive(false);
 
 			controller.view = view;
 			controller.ui = ui;
@@ -105,26 +106,6 @@ namespace Player
 			SpriteRenderer sr = Kit.Sprite(name, parent, x, 0);
 			sr.color = new Color(150 / 255f, 150 / 255f, 150 / 255f, 1);
 			return sr.transform;
-		}
-
-		/// <summary>The dialog the coach speaks in: the character's place and the bubble (closed) with its text.</summary>
-		static GameObject DialogTemplate(Transform canvas)
-		{
-			RectTransform dialogs = Kit.UI("Dialogs", canvas, 0, 0);
-			RectTransform template = Kit.UI("ShowObj", dialogs);
-			template.sizeDelta = new Vector2(400, 300);
-			Kit.UI("Caracter", template);
-			RectTransform dialog = Kit.UI("Dialog", template);
-			dialog.localScale = Vector3.zero;
-			Kit.UI("Up", dialog);
-			Kit.UI("Down", dialog);
-			Kit.UI("Left", dialog);
-			Kit.UI("Right", dialog);
-			RectTransform txt = Kit.UI("Txt", dialog);
-			txt.gameObject.AddComponent<TextMesh>();
-			txt.gameObject.AddComponent<MeshRenderer>();
-			template.gameObject.SetActive(false);
-			return template.gameObject;
 		}
 
 		[Prefab("RoleInfo")]

@@ -81,7 +81,8 @@ namespace Player
 
 			MatchUi ui = Kit.Go<MatchUi>("MatchUi", canvas);
 			ui.gameObject.AddComponent<RectTransform>();
-			ui.showObj = DialogTemplate(ui.transform);
+			ui.showObj = Kit.DialogTemplate(ui.transform, 0, -2000).gameObject;
+			ui.showObj.SetActive(false);
 			ui.hideObj1 = Hidden("HideObj1", ui.transform, -300, 500);
 			ui.hideObj2 = Hidden("HideObj2", ui.transform, -180, 500);
 			ui.tr1 = Trail("Trail1", view.girlArm.transform, -1);
@@ -190,22 +191,6 @@ namespace Player
 			girl.AddComponent<Animator>();
 			Kit.Go<SpriteFrame>("myjp_1", Kit.Go("slots", girl.transform).transform, 0, 2);
 			return girl;
-		}
-
-		/// <summary>The dialog the UI clones for the coach: the character's place and the bubble with its tails and text.</summary>
-		static GameObject DialogTemplate(Transform parent)
-		{
-			RectTransform template = Kit.UI("ShowObj", parent, 0, -2000);
-			template.sizeDelta = new Vector2(400, 300);
-			Kit.UI("Caracter", template);
-			RectTransform dialog = Kit.UI("Dialog", template);
-			dialog.localScale = Vector3.zero;
-			foreach (string part in new[] { "Up", "Down", "Left", "Right" }) Kit.UI(part, dialog);
-			RectTransform txt = Kit.UI("Txt", dialog);
-			txt.gameObject.AddComponent<TextMesh>();
-			txt.gameObject.AddComponent<MeshRenderer>();
-			template.gameObject.SetActive(false);
-			return template.gameObject;
 		}
 
 		static GameObject Hidden(string name, Transform parent, float x, float y)

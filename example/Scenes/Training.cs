@@ -39,7 +39,8 @@ namespace Player
 			TrainingUi ui = Kit.Go<TrainingUi>("TrainingUi", canvas);
 			ui.gameObject.AddComponent<RectTransform>();
 			ui.girlAnimator = girlAnimator;
-			ui.showObj = DialogTemplate(ui.transform);
+			ui.showObj = Kit.DialogTemplate(ui.transform).gameObject;
+			ui.showObj.SetActive(false);
 
 			// Shown when the coach has spoken: the score bar, the countdown and the buttons.
 			ui.hideObj1 = Hidden("BarGroup", ui.transform);
@@ -103,25 +104,6 @@ namespace Player
 			Watch.Add("tip window", ui.tipObj.transform);
 			Watch.Add("blue button", ui.blueBtn.Find("btn"));
 			Watch.Add("red button", ui.redBtn);
-		}
-
-		/// <summary>The dialog the UI clones for the coach: the character's place and the bubble with its tails and text.</summary>
-		static GameObject DialogTemplate(Transform parent)
-		{
-			RectTransform template = Kit.UI("ShowObj", parent);
-			template.sizeDelta = new Vector2(400, 300);
-			Kit.UI("Caracter", template);
-			RectTransform dialog = Kit.UI("Dialog", template);
-			dialog.localScale = Vector3.zero;
-			Kit.UI("Up", dialog);
-			Kit.UI("Down", dialog);
-			Kit.UI("Left", dialog);
-			Kit.UI("Right", dialog);
-			RectTransform txt = Kit.UI("Txt", dialog);
-			txt.gameObject.AddComponent<TextMesh>();
-			txt.gameObject.AddComponent<MeshRenderer>();
-			template.gameObject.SetActive(false);
-			return template.gameObject;
 		}
 
 		static GameObject Hidden(string name, Transform parent)
