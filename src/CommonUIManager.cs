@@ -344,7 +344,7 @@ public class CommonUIManager : MonoBehaviour
         });
     }
 
-    public void ScaleDialogOnly(Transform targetTrans, bool isShow = false)
+    public void ScaleDialogOnly(Transform targetTrans, bool isShow = true)
     {
         Transform dialog = targetTrans.Find("Dialog");
         if (isShow)

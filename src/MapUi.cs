@@ -97,7 +97,7 @@ public class MapUi : CommonUIManager
         ShowCaracter(m_coathTrans, () => {
             m_coathTrans.Find("Caracter/cObj").GetComponent<Animator>().Play("0019_coach_top_chart_show_2");
             AudioManager.Instance.PlaySoundEffect("VO/guide-coach/top chart show 2");
-            ScaleDialogOnly(m_coathTrans, true);
+            ScaleDialogOnly(m_coathTrans);
         });
         AfterTime(4.87f, () =>
         {
@@ -167,7 +167,7 @@ public class MapUi : CommonUIManager
         SetDialogInfo(m_coathTrans, new Vector2(100, 100), new Vector2(-82, 107), new Vector2(-82, 49), new Vector2(-204, 49), true);
         m_coathTrans.Find("Caracter/cObj").GetComponent<Animator>().Play("0019_coach_contest_1");
         AudioManager.Instance.PlaySoundEffect("VO/guide-coach/contest 3");
-        ScaleDialogOnly(m_coathTrans, true);
+        ScaleDialogOnly(m_coathTrans);
         AfterTime(3.6f, () =>
         {
             ScaleDialogOnly(m_coathTrans, false);
@@ -192,7 +192,7 @@ public class MapUi : CommonUIManager
         SetDialogInfo(m_coathTrans, new Vector2(100, 100), new Vector2(-82, 107), new Vector2(-82, 49), new Vector2(-204, 49), true);
         m_coathTrans.Find("Caracter/cObj").GetComponent<Animator>().Play("0019_coach_hair_1");
         AudioManager.Instance.PlaySoundEffect("VO/guide-coach/hair 1");
-        ScaleDialogOnly(m_coathTrans, true);
+        ScaleDialogOnly(m_coathTrans);
         AfterTime(4.63f, () =>
         {
             ScaleDialogOnly(m_coathTrans, false);
@@ -222,7 +222,7 @@ public class MapUi : CommonUIManager
         m_coathTrans.Find("Dialog/Left").localEulerAngles = Vector3.zero;
         m_coathTrans.Find("Caracter/cObj").GetComponent<Animator>().Play("0019_coach_training_1");
         AudioManager.Instance.PlaySoundEffect("VO/guide-coach/training 1");
-        ScaleDialogOnly(m_coathTrans, true);
+        ScaleDialogOnly(m_coathTrans);
         // The longest voice line, so it is held for 6.27 s before shrinking. cb follows at 6.77 s.
         AfterTime(6.27f, () =>
         {
@@ -249,7 +249,7 @@ public class MapUi : CommonUIManager
         SetDialogInfo(m_coathTrans, new Vector2(100, 100), new Vector2(-82, 107), new Vector2(-82, 49), new Vector2(-204, 49), true);
         m_coathTrans.Find("Caracter/cObj").GetComponent<Animator>().Play("0019_coach_makeup_1");
         AudioManager.Instance.PlaySoundEffect("VO/guide-coach/makeup1");
-        ScaleDialogOnly(m_coathTrans, true);
+        ScaleDialogOnly(m_coathTrans);
         AfterTime(5.27f, () =>
         {
             ScaleDialogOnly(m_coathTrans, false);
@@ -275,7 +275,7 @@ public class MapUi : CommonUIManager
         SetDialogInfo(m_coathTrans, new Vector2(100, 100), new Vector2(-82, 107), new Vector2(-82, 49), new Vector2(-204, 49), true);
         m_coathTrans.Find("Caracter/cObj").GetComponent<Animator>().Play("0019_coach_dress_1");
         AudioManager.Instance.PlaySoundEffect("VO/guide-coach/dress 1");
-        ScaleDialogOnly(m_coathTrans, true);
+        ScaleDialogOnly(m_coathTrans);
         AfterTime(4.5f, () =>
         {
             ScaleDialogOnly(m_coathTrans, false);
