@@ -310,6 +310,7 @@ namespace UnityEngine
 			if (original is GameObject || original is Component)
 			{
 				GameObject src = original as GameObject ?? ((Component)original).gameObject;
+				if (src.m_isAsset) Host.Trace("prefab instantiated: " + src.name);
 				var map = new Dictionary<Object, Object>();
 				bool wasSuspended = suspendWake, wasAsset = buildingAsset;
 				suspendWake = true; buildingAsset = false;
@@ -363,7 +364,7 @@ namespace UnityEngine
 			{
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (s_skip.Contains(f.Name) || typeof(Delegate).IsAssignableFrom(f.FieldType) || f.IsNotSerialized) continue;
+					if (s_skip.Contains(f.Name) || typeof(Delegate).IsAssignableFrom(f.FieldType) || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
 					bool serialized = t.Assembly == engine || f.IsPublic || f.IsDefined(typeof(SerializeField), true);
 					if (!serialized) continue;
 					object v = f.GetValue(from);
