@@ -147,7 +147,5 @@ namespace Player
 				Console.WriteLine("  " + p.Key + ": " + state);
 			}
 		}
-
-		public static void Clear() { s_watched.Clear(); s_last.Clear(); }
 	}
 }

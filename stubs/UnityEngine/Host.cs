@@ -121,11 +121,10 @@ namespace UnityEngine
 			Func<GameObject, bool> match = g => g.name == name || (name.Contains("/") && PathOf(g).EndsWith("/" + name));
 			return all.FirstOrDefault(g => g.activeInHierarchy && match(g)) ?? all.FirstOrDefault(match);
 		}
-		public static string PathOf(GameObject g)
+		static string PathOf(GameObject g)
 		{
 			return g.transform.parent == null ? "/" + g.name : PathOf(g.transform.parent.gameObject) + "/" + g.name;
 		}
-		public static List<GameObject> Objects() { return Runtime.LiveObjects(); }
 		#endregion
 
 		#region pointer

@@ -13,7 +13,6 @@ namespace UnityEngine
 	public enum SpriteMeshType { FullRect, Tight }
 	public enum TextureWrapMode { Repeat, Clamp }
 	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-	public enum FilterMode { Point, Bilinear, Trilinear }
 	public enum RenderTextureFormat { ARGB32 = 0, Default = 7 }
 
 	public class Texture : Object
@@ -21,7 +20,6 @@ namespace UnityEngine
 		public virtual int width { get; protected set; }
 		public virtual int height { get; protected set; }
 		public TextureWrapMode wrapMode { get; set; }
-		public FilterMode filterMode { get; set; }
 	}
 
 	public class Texture2D : Texture
@@ -54,7 +52,6 @@ namespace UnityEngine
 		public void SetPixels32(Color32[] colors) { Array.Copy(colors, m_pixels, Math.Min(colors.Length, m_pixels.Length)); }
 		public void Apply() { }
 		public void Apply(bool updateMipmaps) { }
-		public bool Resize(int w, int h) { width = w; height = h; m_pixels = new Color32[w * h]; return true; }
 
 		/// <summary>Reads the pixels of the active render texture (the screen: a blank frame, since nothing is drawn).</summary>
 		public void ReadPixels(Rect source, int destX, int destY)
@@ -128,7 +125,6 @@ namespace UnityEngine
 		public void DiscardContents() { }
 		public bool Create() { return true; }
 		public void Release() { }
-		public bool IsCreated() { return true; }
 	}
 
 	public class Shader : Object
@@ -147,12 +143,10 @@ namespace UnityEngine
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public void SetFloat(string name, float value) { m_values[name] = value; }
 		public float GetFloat(string name) { object v; return m_values.TryGetValue(name, out v) ? (float)v : 0f; }
-		public void SetInt(string name, int value) { m_values[name] = (float)value; }
 		public void SetColor(string name, Color value) { m_values[name] = value; }
 		public Color GetColor(string name) { object v; return m_values.TryGetValue(name, out v) ? (Color)v : Color.white; }
 		public void SetTexture(string name, Texture value) { m_values[name] = value; }
 		public Texture GetTexture(string name) { object v; return m_values.TryGetValue(name, out v) ? (Texture)v : null; }
-		public bool HasProperty(string name) { return m_values.ContainsKey(name); }
 	}
 
 	public sealed class Sprite : Object
@@ -180,17 +174,13 @@ namespace UnityEngine
 		public string sortingLayerName { get; set; } = "Default";
 		public int sortingOrder { get; set; }
 		public Material material { get; set; }
-		public Material sharedMaterial { get { return material; } set { material = value; } }
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 	}
 
 	public class SpriteRenderer : Renderer
 	{
 		public Sprite sprite { get; set; }
 		public Color color { get; set; } = Color.white;
-		public bool flipX { get; set; }
-		public bool flipY { get; set; }
 		public override Bounds bounds
 		{
 			get
@@ -221,12 +211,10 @@ namespace UnityEngine
 	public class ParticleSystem : Component
 	{
 		public bool isPlaying { get; private set; }
-		public bool isStopped { get { return !isPlaying; } }
-		public int playCount { get; private set; }
 		public void Play() { Play(true); }
 		public void Play(bool withChildren)
 		{
-			isPlaying = true; playCount++;
+			isPlaying = true;
 			if (withChildren) foreach (ParticleSystem c in GetComponentsInChildren<ParticleSystem>(true)) if (c != this) c.Play(false);
 		}
 		public void Stop() { Stop(true); }
@@ -245,9 +233,7 @@ namespace UnityEngine
 		internal float m_time;
 		public float normalizedTime { get { return m_time; } }
 		public float length { get { return 1f; } }
-		public bool IsName(string name) { return Animator.StringToHash(name) == m_hash; }
 		public int shortNameHash { get { return m_hash; } }
-		public int fullPathHash { get { return m_hash; } }
 	}
 
 	/// <summary>Remembers the state it was told to play and how long it has played (one second a loop).</summary>
@@ -269,9 +255,6 @@ namespace UnityEngine
 		{
 			return new AnimatorStateInfo { m_hash = StringToHash(currentState ?? ""), m_time = (Time.time - m_startTime) * speed };
 		}
-		public void SetTrigger(string name) { Host.Trace("animate: " + gameObject.name + " trigger " + name); }
-		public void SetBool(string name, bool value) { }
-		public void SetInteger(string name, int value) { }
 		public void SetFloat(string name, float value) { }
 		public static int StringToHash(string name)
 		{
@@ -293,7 +276,6 @@ namespace UnityEngine
 		public bool playOnAwake { get; set; } = true;
 		public bool mute { get; set; }
 		public float volume { get; set; } = 1f;
-		public float pitch { get; set; } = 1f;
 		bool m_playing;
 		float m_endTime;
 		/// <summary>A clip that does not loop ends after its length.</summary>
@@ -317,8 +299,6 @@ namespace UnityEngine
 		public static bool pause { get; set; }
 	}
 
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
-
 	/// <summary>An orthographic camera: 100 screen pixels a world unit at the default size.</summary>
 	public class Camera : Behaviour
 	{
@@ -327,7 +307,6 @@ namespace UnityEngine
 		public bool orthographic { get; set; } = true;
 		public float depth { get; set; }
 		public RenderTexture targetTexture { get; set; }
-		public CameraClearFlags clearFlags { get; set; }
 		public Color backgroundColor { get; set; }
 		float PixelsPerUnit { get { return Screen.height / (2f * orthographicSize); } }
 		public Vector3 ScreenToWorldPoint(Vector3 p)

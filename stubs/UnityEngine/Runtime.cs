@@ -260,7 +260,6 @@ namespace UnityEngine
 			if (endOfFrame) return false;
 			if (w == null) return true;
 			if (w is WaitForSeconds) return Time.time >= c.m_resumeAt - 1e-4f;
-			if (w is WaitForSecondsRealtime) return Time.realtimeSinceStartup >= c.m_resumeAt - 1e-4f;
 			if (w is Coroutine) return ((Coroutine)w).m_done;
 			if (w is CustomYieldInstruction) return !((CustomYieldInstruction)w).keepWaiting;
 			if (w is AsyncOperation) return ((AsyncOperation)w).isDone;
@@ -281,7 +280,6 @@ namespace UnityEngine
 				if (y is IEnumerator) { c.m_stack.Push((IEnumerator)y); continue; }
 				c.m_wait = y;
 				if (y is WaitForSeconds) c.m_resumeAt = Time.time + ((WaitForSeconds)y).m_seconds;
-				if (y is WaitForSecondsRealtime) c.m_resumeAt = Time.realtimeSinceStartup + ((WaitForSecondsRealtime)y).m_seconds;
 				if (Ready(c, false) && (y is Coroutine || y is CustomYieldInstruction) && !(y is WaitForEndOfFrame)) continue;
 				return;
 			}
@@ -297,10 +295,6 @@ namespace UnityEngine
 		internal static void CancelInvoke(MonoBehaviour mb, string method)
 		{
 			s_invokes.RemoveAll(i => i.mb == mb && (method == null || i.method == method));
-		}
-		internal static bool IsInvoking(MonoBehaviour mb, string method)
-		{
-			return s_invokes.Any(i => i.mb == mb && i.method == method);
 		}
 		#endregion
 
@@ -416,12 +410,6 @@ namespace UnityEngine
 		public WaitForSeconds(float seconds) { m_seconds = seconds; }
 	}
 
-	public sealed class WaitForSecondsRealtime : YieldInstruction
-	{
-		internal float m_seconds;
-		public WaitForSecondsRealtime(float seconds) { m_seconds = seconds; }
-	}
-
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
 
 	public abstract class CustomYieldInstruction : IEnumerator
@@ -439,17 +427,9 @@ namespace UnityEngine
 		public override bool keepWaiting { get { return !m_predicate(); } }
 	}
 
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> m_predicate;
-		public WaitWhile(Func<bool> predicate) { m_predicate = predicate; }
-		public override bool keepWaiting { get { return m_predicate(); } }
-	}
-
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; } = true;
 		public float progress { get { return isDone ? 1f : 0f; } }
-		public bool allowSceneActivation { get; set; } = true;
 	}
 }

@@ -15,7 +15,6 @@ namespace UnityEngine
 		public static float deltaTime { get; internal set; }
 		public static float unscaledDeltaTime { get; internal set; }
 		public static float unscaledTime { get; internal set; }
-		public static float realtimeSinceStartup { get { return unscaledTime; } }
 		public static float timeScale { get; set; } = 1f;
 		public static int frameCount { get { return Runtime.frame; } }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
@@ -27,7 +26,6 @@ namespace UnityEngine
 		public static void LogWarning(object message) { Host.Trace("warning: " + message); }
 		public static void LogError(object message) { Host.Trace("error: " + message); }
 		public static void LogException(Exception e) { Host.Errors.Add(e); Host.Trace("exception: " + e); }
-		public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
 	}
 
 	public static class Screen
@@ -44,14 +42,12 @@ namespace UnityEngine
 	{
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 		public static bool isEditor { get { return false; } }
-		public static bool isMobilePlatform { get { return false; } }
 		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 		public static string persistentDataPath { get; internal set; } = Path.Combine(Path.GetTempPath(), "game-data");
 		public static string dataPath { get { return Path.Combine(persistentDataPath, "Data"); } }
 		/// <summary>The game's shipped data files, beside the program.</summary>
 		public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
 		public static void OpenURL(string url) { Host.OpenedUrls.Add(url); Host.Trace("url opened: " + url); }
-		public static void Quit() { Host.Trace("quit"); }
 	}
 
 	/// <summary>Kept in a file under Application.persistentDataPath, written on every change.</summary>
@@ -102,7 +98,6 @@ namespace UnityEngine
 			return Values.TryGetValue(key, out v) ? v : defaultValue;
 		}
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
 		public static void DeleteAll() { Values.Clear(); Save(); }
 		public static void Save()
 		{
@@ -189,7 +184,6 @@ namespace UnityEngine
 			if (index >= touchCount) throw new ArgumentException("Index out of bounds.");
 			return new Touch { position = mousePosition, deltaPosition = (Vector2)mousePosition - s_lastPos, phase = s_phase };
 		}
-		public static bool GetKeyDown(KeyCode key) { return false; }
 	}
 
 	public struct LayerMask
@@ -204,8 +198,6 @@ namespace UnityEngine
 		internal static string s_pressed;
 		public static bool Button(string text) { return text == s_pressed; }
 	}
-
-	public enum KeyCode { None = 0, Escape = 27 }
 
 	public static class Physics2D
 	{
@@ -224,10 +216,6 @@ namespace UnityEngine
 		}
 		/// <summary>Layers are not kept: every collider is on a layer the mask takes.</summary>
 		public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance, int layerMask) { return RaycastAll(origin, direction, distance); }
-		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity)
-		{
-			return RaycastAll(origin, direction, distance).FirstOrDefault();
-		}
 		public static Collider2D OverlapPoint(Vector2 point) { return RaycastAll(point, Vector2.zero, 0).Select(h => h.collider).FirstOrDefault(); }
 		public static Collider2D[] OverlapPointAll(Vector2 point) { return RaycastAll(point, Vector2.zero, 0).Select(h => h.collider).ToArray(); }
 
@@ -259,7 +247,6 @@ namespace UnityEngine
 	public class Collider2D : Behaviour
 	{
 		public Vector2 offset { get; set; }
-		public bool isTrigger { get; set; }
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 		public bool OverlapPoint(Vector2 p) { return bounds.Contains(p); }
 	}
@@ -278,33 +265,19 @@ namespace UnityEngine
 		}
 	}
 
-	public class CircleCollider2D : Collider2D
-	{
-		public float radius { get; set; } = 0.5f;
-		public override Bounds bounds { get { return new Bounds(transform.TransformPoint(offset), Vector3.one * radius * 2 * Math.Abs(transform.lossyScale.x)); } }
-	}
 }
 
 namespace UnityEngine.SceneManagement
 {
-	public struct Scene
-	{
-		public string name { get; internal set; }
-	}
-
-	public enum LoadSceneMode { Single, Additive }
-
 	/// <summary>Loads a scene by name through the builder the host registered for it.</summary>
 	public static class SceneManager
 	{
 		public static void LoadScene(string sceneName) { Host.RequestScene(sceneName); }
-		public static void LoadScene(string sceneName, LoadSceneMode mode) { Host.RequestScene(sceneName); }
 		public static AsyncOperation LoadSceneAsync(string sceneName)
 		{
 			var op = new AsyncOperation { isDone = false };
 			Host.RequestScene(sceneName, op);
 			return op;
 		}
-		public static Scene GetActiveScene() { return new Scene { name = Host.CurrentScene }; }
 	}
 }

@@ -54,8 +54,6 @@ namespace UnityEngine.Events
 
 namespace UnityEngine.EventSystems
 {
-	public enum PointerInputButton { Left = 0 }
-
 	public class BaseEventData { }
 
 	public class PointerEventData : BaseEventData
@@ -68,11 +66,9 @@ namespace UnityEngine.EventSystems
 		public GameObject pointerDrag { get; set; }
 		public GameObject selectedObject { get; set; }
 		public int pointerId { get; set; }
-		public int clickCount { get; set; } = 1;
 		public bool dragging { get; set; }
 		/// <summary>The camera that renders the canvases (they are Screen Space - Camera here).</summary>
 		public Camera pressEventCamera { get { return Camera.main; } }
-		public Camera enterEventCamera { get { return Camera.main; } }
 	}
 
 	public interface IEventSystemHandler { }
@@ -93,7 +89,6 @@ namespace UnityEngine.EventSystems
 		public static EventSystem current { get { return s_current; } }
 		public bool IsPointerOverGameObject() { return m_over != null && m_over.activeInHierarchy; }
 		public bool IsPointerOverGameObject(int pointerId) { return IsPointerOverGameObject(); }
-		public GameObject currentSelectedGameObject { get { return m_over; } }
 	}
 
 	public abstract class UIBehaviour : MonoBehaviour { }
@@ -110,7 +105,6 @@ namespace UnityEngine.UI
 	{
 		public Color color { get; set; } = Color.white;
 		public Material material { get; set; }
-		public bool raycastTarget { get; set; } = true;
 		public RectTransform rectTransform { get { return (RectTransform)transform; } }
 		public void SetNativeSize()
 		{
@@ -124,13 +118,9 @@ namespace UnityEngine.UI
 	public class Image : MaskableGraphic
 	{
 		public enum Type { Simple, Sliced, Tiled, Filled }
-		public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
 		public Sprite sprite { get; set; }
-		public Sprite overrideSprite { get { return sprite; } set { sprite = value; } }
 		public Type type { get; set; }
-		public FillMethod fillMethod { get; set; }
 		public float fillAmount { get; set; } = 1f;
-		public bool preserveAspect { get; set; }
 	}
 
 	public class RawImage : MaskableGraphic
@@ -148,7 +138,6 @@ namespace UnityEngine.UI
 	public class Selectable : UIBehaviour
 	{
 		public bool interactable { get; set; } = true;
-		public Graphic targetGraphic { get; set; }
 		public Image image { get { return GetComponent<Image>(); } }
 		internal bool Live { get { return interactable && isActiveAndEnabled; } }
 	}
@@ -168,7 +157,6 @@ namespace UnityEngine.UI
 		public class ToggleEvent : UnityEvent<bool> { }
 		bool m_isOn;
 		public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
-		public ToggleGroup group { get; set; }
 		public bool isOn
 		{
 			get { return m_isOn; }
@@ -177,37 +165,19 @@ namespace UnityEngine.UI
 		public void OnPointerClick(PointerEventData eventData) { if (Live) isOn = !isOn; }
 	}
 
-	public class ToggleGroup : UIBehaviour { }
 
 	public class ScrollRect : UIBehaviour
 	{
 		public RectTransform content { get; set; }
-		public RectTransform viewport { get; set; }
-		public bool horizontal { get; set; } = true;
-		public bool vertical { get; set; } = true;
 		public float horizontalNormalizedPosition { get; set; }
 		public float verticalNormalizedPosition { get; set; } = 1f;
-		public Vector2 normalizedPosition
-		{
-			get { return new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition); }
-			set { horizontalNormalizedPosition = value.x; verticalNormalizedPosition = value.y; }
-		}
-	}
-
-	public class Slider : Selectable
-	{
-		public float value { get; set; }
-		public float minValue { get; set; }
-		public float maxValue { get; set; } = 1f;
 	}
 
 	public class InputField : Selectable
 	{
 		public class SubmitEvent : UnityEvent<string> { }
 		string m_text = "";
-		public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
 		public SubmitEvent onValueChanged { get; set; } = new SubmitEvent();
-		public int characterLimit { get; set; }
 		public string text
 		{
 			get { return m_text; }
@@ -221,7 +191,6 @@ namespace UnityEngine.UI
 		public RenderMode renderMode { get; set; }
 		public int sortingOrder { get; set; }
 		public string sortingLayerName { get; set; } = "Default";
-		public bool overrideSorting { get; set; }
 		public Camera worldCamera { get; set; }
 	}
 
@@ -229,13 +198,8 @@ namespace UnityEngine.UI
 	{
 		public float alpha { get; set; } = 1f;
 		public bool interactable { get; set; } = true;
-		public bool blocksRaycasts { get; set; } = true;
 	}
 
-	public class GridLayoutGroup : UIBehaviour { }
-	public class HorizontalLayoutGroup : UIBehaviour { }
-	public class VerticalLayoutGroup : UIBehaviour { }
-	public class Mask : UIBehaviour { }
 }
 
 namespace UnityEngine
