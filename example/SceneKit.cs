@@ -32,6 +32,24 @@ namespace Player
 			return (RectTransform)g.transform;
 		}
 
+		/// <summary>A UI object that starts hidden.</summary>
+		public static GameObject Hidden(string name, Transform parent, float x = 0, float y = 0)
+		{
+			GameObject g = UI(name, parent, x, y).gameObject;
+			g.SetActive(false);
+			return g;
+		}
+
+		/// <summary>A pop-up's full-screen mask image, of the given colour (black unless said).</summary>
+		public static Image Mask(RectTransform root, Color? color = null)
+		{
+			RectTransform mask = UI("Mask", root);
+			mask.sizeDelta = new Vector2(Screen.width, Screen.height);
+			Image image = mask.gameObject.AddComponent<Image>();
+			image.color = color ?? Color.black;
+			return image;
+		}
+
 		/// <summary>A UI button whose click calls the given method, as the scene's inspector wiring does.</summary>
 		public static Button Button(string name, Transform parent, float x, float y, Action onClick = null)
 		{

@@ -60,9 +60,9 @@ namespace Player
 			ui.showObj = template.gameObject;
 
 			// The side buttons the coach hides while he speaks.
-			ui.hideObj1 = Hidden("HideObj1", ui.transform, -300, 500);
-			ui.hideObj2 = Hidden("HideObj2", ui.transform, -180, 500);
-			ui.hideObj3 = Hidden("HideObj3", ui.transform, -60, 500);
+			ui.hideObj1 = Kit.Hidden("HideObj1", ui.transform, -300, 500);
+			ui.hideObj2 = Kit.Hidden("HideObj2", ui.transform, -180, 500);
+			ui.hideObj3 = Kit.Hidden("HideObj3", ui.transform, -60, 500);
 
 			// The right-side menus slide out from behind the screen's right part.
 			RectTransform menus = Kit.UI("Menus", ui.transform, -100, 0);
@@ -103,7 +103,7 @@ namespace Player
 			ui.buttonFinish = Kit.Button("BtnFinish", finish, 0, 0, ui.OnClickFinish);
 			ui.buttonFinish.enabled = false;
 			Kit.UI("glow", finish).gameObject.AddComponent<Image>().color = new Color(1, 1, 1, 0);
-			ui.doneArrow = Hidden("DoneArrow", finish, -100, 0);
+			ui.doneArrow = Kit.Hidden("DoneArrow", finish, -100, 0);
 			Kit.Fill(ui);
 
 			controller.ui = ui;
@@ -115,19 +115,12 @@ namespace Player
 			Watch.Add("finish", finish);
 		}
 
-		static GameObject Hidden(string name, Transform parent, float x, float y)
-		{
-			GameObject g = Kit.UI(name, parent, x, y).gameObject;
-			g.SetActive(false);
-			return g;
-		}
-
 		/// <summary>A first-menu button with its selected background and its tick (hidden until the category is done).</summary>
 		static GameObject Category(string name, DressUpUi ui, int index, Action onClick)
 		{
 			Button b = Kit.Button(name, ui.firstContent, 0, 300 - 140 * index, onClick);
-			ui.barAboutBg.Add(Hidden("Selected", b.transform, 0, 0));
-			return Hidden("Done", b.transform, 40, -40);
+			ui.barAboutBg.Add(Kit.Hidden("Selected", b.transform, 0, 0));
+			return Kit.Hidden("Done", b.transform, 40, -40);
 		}
 
 		/// <summary>A second-menu bar, parked off screen: its reset button, then count item buttons "kind_1".."kind_count".</summary>

@@ -83,8 +83,8 @@ namespace Player
 			ui.gameObject.AddComponent<RectTransform>();
 			ui.showObj = Kit.DialogTemplate(ui.transform, 0, -2000).gameObject;
 			ui.showObj.SetActive(false);
-			ui.hideObj1 = Hidden("HideObj1", ui.transform, -300, 500);
-			ui.hideObj2 = Hidden("HideObj2", ui.transform, -180, 500);
+			ui.hideObj1 = Kit.Hidden("HideObj1", ui.transform, -300, 500);
+			ui.hideObj2 = Kit.Hidden("HideObj2", ui.transform, -180, 500);
 			ui.tr1 = Trail("Trail1", view.girlArm.transform, -1);
 			ui.tr2 = Trail("Trail2", view.girlArm.transform, 1);
 
@@ -155,7 +155,7 @@ namespace Player
 			ui.buttonFinish = Kit.Button("BtnFinish", finish, 0, 0, ui.OnClickFinish);
 			ui.buttonFinish.enabled = false;
 			Kit.UI("glow", finish).gameObject.AddComponent<Image>().color = new Color(1, 1, 1, 0);
-			ui.doneArrow = Hidden("DoneArrow", finish, -100, 0);
+			ui.doneArrow = Kit.Hidden("DoneArrow", finish, -100, 0);
 
 			// The 3-2-1-Go in the middle, and the time bar that drops in from the top.
 			ui.timeTrans = Kit.UI("Time", ui.transform, 0, 100);
@@ -193,13 +193,6 @@ namespace Player
 			return girl;
 		}
 
-		static GameObject Hidden(string name, Transform parent, float x, float y)
-		{
-			GameObject g = Kit.UI(name, parent, x, y).gameObject;
-			g.SetActive(false);
-			return g;
-		}
-
 		static TrailRenderer Trail(string name, Transform parent, float x)
 		{
 			TrailRenderer tr = Kit.Go<TrailRenderer>(name, parent, x, 2);
@@ -211,8 +204,8 @@ namespace Player
 		static GameObject Category(string name, MatchUi ui, int index, Action onClick, out GameObject done)
 		{
 			Button b = Kit.Button(name, ui.firstContent, 0, 300 - 140 * index, onClick);
-			ui.barAboutBg.Add(Hidden("Selected", b.transform, 0, 0));
-			done = Hidden("Done", b.transform, 40, -40);
+			ui.barAboutBg.Add(Kit.Hidden("Selected", b.transform, 0, 0));
+			done = Kit.Hidden("Done", b.transform, 40, -40);
 			return b.gameObject;
 		}
 

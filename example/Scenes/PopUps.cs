@@ -25,7 +25,7 @@ namespace Player
 		{
 			RectTransform root = Kit.UI("ConfirmPopUp", null);
 			ConfirmPopUpController popUp = root.gameObject.AddComponent<ConfirmPopUpController>();
-			popUp.mask = Mask(root);
+			popUp.mask = Kit.Mask(root);
 			popUp.container = Kit.UI("Container", root);
 			popUp.txtInfo = Kit.UI("TxtInfo", popUp.container, 0, 80).gameObject.AddComponent<Text>();
 			Kit.Button("BtnYes", popUp.container, -120, -120, popUp.OnClickYES);
@@ -38,7 +38,7 @@ namespace Player
 		{
 			RectTransform root = Kit.UI("ConfirmPopUpByYes", null);
 			ConfirmPopUpByYesController popUp = root.gameObject.AddComponent<ConfirmPopUpByYesController>();
-			popUp.mask = Mask(root);
+			popUp.mask = Kit.Mask(root);
 			popUp.container = Kit.UI("Container", root);
 			popUp.txtInfo = Kit.UI("TxtInfo", popUp.container, 0, 80).gameObject.AddComponent<Text>();
 			Kit.Button("BtnYes", popUp.container, 0, -120, popUp.OnClickYES);
@@ -50,7 +50,7 @@ namespace Player
 		{
 			RectTransform root = Kit.UI("GameTipAlertPop", null);
 			GameTipAlertPopController popUp = root.gameObject.AddComponent<GameTipAlertPopController>();
-			popUp.mask = Mask(root);
+			popUp.mask = Kit.Mask(root);
 			popUp.container = Kit.UI("Container", root);
 			popUp.word = Kit.UI("Word", popUp.container, 0, 80).gameObject.AddComponent<Text>();
 			Kit.Button("BtnOk", popUp.container, 0, -120, popUp.OnClickClose);
@@ -62,7 +62,7 @@ namespace Player
 		{
 			RectTransform root = Kit.UI("GameTipAlertPopByPic", null);
 			SmallGameTip popUp = root.gameObject.AddComponent<SmallGameTip>();
-			popUp.mask = Mask(root);
+			popUp.mask = Kit.Mask(root);
 			popUp.container = Kit.UI("Container", root);
 			Kit.Button("BtnOk", popUp.container, 0, -120, popUp.OnClickClose);
 			return root.gameObject;
@@ -73,7 +73,7 @@ namespace Player
 		{
 			RectTransform root = Kit.UI("BackMapAlertPop", null);
 			BackMapAlertPopController popUp = root.gameObject.AddComponent<BackMapAlertPopController>();
-			popUp.mask = Mask(root);
+			popUp.mask = Kit.Mask(root);
 			popUp.container = Kit.UI("Container", root);
 			popUp.Word1 = Kit.UI("Word1", popUp.container, 0, 80).gameObject;
 			popUp.Word2 = Kit.UI("Word2", popUp.container, 0, 80).gameObject;
@@ -88,7 +88,7 @@ namespace Player
 		{
 			RectTransform root = Kit.UI("LevelSelectPopup", null);
 			LevelSelectPopup popUp = root.gameObject.AddComponent<LevelSelectPopup>();
-			popUp.mask = Mask(root);
+			popUp.mask = Kit.Mask(root);
 			popUp.container = Kit.UI("Container", root);
 			Action<LevelSelectPopup>[] select = { Lv0, Lv1, Lv2, Lv3 };
 			for (int i = 0; i < select.Length; i++)
@@ -126,21 +126,12 @@ namespace Player
 			root.localScale = Vector3.one * (2 * 5.68f / Screen.height);
 			root.gameObject.AddComponent<Canvas>().renderMode = RenderMode.ScreenSpaceCamera;
 			root.gameObject.AddComponent<TakePhoto>();
-			Mask(root);
+			Kit.Mask(root);
 			RectTransform popUp = Kit.UI("PopUp", root);
 			Kit.UI("Photo", popUp, 0, 60).gameObject.AddComponent<RawImage>();
 			Kit.Button("Confirm", popUp, 0, -360);
 			Kit.Button("Close", popUp, 300, 420);
 			return root.gameObject;
-		}
-
-		static Image Mask(RectTransform root)
-		{
-			RectTransform mask = Kit.UI("Mask", root);
-			mask.sizeDelta = new Vector2(Screen.width, Screen.height);
-			Image image = mask.gameObject.AddComponent<Image>();
-			image.color = Color.black;
-			return image;
 		}
 	}
 }

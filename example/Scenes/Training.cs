@@ -43,9 +43,9 @@ namespace Player
 			ui.showObj.SetActive(false);
 
 			// Shown when the coach has spoken: the score bar, the countdown and the buttons.
-			ui.hideObj1 = Hidden("BarGroup", ui.transform);
-			ui.hideObj2 = Hidden("TimeGroup", ui.transform);
-			ui.hideObj3 = Hidden("BtnGroup", ui.transform);
+			ui.hideObj1 = Kit.Hidden("BarGroup", ui.transform);
+			ui.hideObj2 = Kit.Hidden("TimeGroup", ui.transform);
+			ui.hideObj3 = Kit.Hidden("BtnGroup", ui.transform);
 
 			ui.bar = SharedPrefabs.Bar("Bar", ui.hideObj1.transform);
 			ui.bar.transform.localPosition = new Vector3(0, 480, 0);
@@ -104,13 +104,6 @@ namespace Player
 			Watch.Add("tip window", ui.tipObj.transform);
 			Watch.Add("blue button", ui.blueBtn.Find("btn"));
 			Watch.Add("red button", ui.redBtn);
-		}
-
-		static GameObject Hidden(string name, Transform parent)
-		{
-			GameObject g = Kit.UI(name, parent).gameObject;
-			g.SetActive(false);
-			return g;
 		}
 
 		/// <summary>A timing button: its image, burst, the shrinking ring (btnOut); off until the game arms it.</summary>

@@ -13,7 +13,7 @@ namespace Player
 		{
 			RectTransform root = Kit.UI("VideoTape", null);
 			VideoTapeController popUp = root.gameObject.AddComponent<VideoTapeController>();
-			popUp.maskImg = Mask(root);
+			popUp.maskImg = Kit.Mask(root, Color.clear);
 			popUp.container = Kit.UI("Container", root);
 			// The recorded frames play on this image.
 			RectTransform screen = Kit.UI("VideoAbout", popUp.container, 0, 80);
@@ -32,7 +32,7 @@ namespace Player
 		{
 			RectTransform root = Kit.UI("VideoSave", null);
 			SaveVideoController popUp = root.gameObject.AddComponent<SaveVideoController>();
-			popUp.maskImg = Mask(root);
+			popUp.maskImg = Kit.Mask(root, Color.clear);
 			popUp.container = Kit.UI("Container", root);
 			popUp.txt = Kit.UI("Txt", popUp.container, 0, 60).gameObject.AddComponent<Text>();
 			popUp.bar = Kit.UI("Bar", popUp.container, 0, -40).gameObject.AddComponent<Image>();
@@ -45,7 +45,7 @@ namespace Player
 		{
 			RectTransform root = Kit.UI("VideoShow", null);
 			VideoShowController popUp = root.gameObject.AddComponent<VideoShowController>();
-			popUp.maskImg = Mask(root);
+			popUp.maskImg = Kit.Mask(root, Color.clear);
 			popUp.container = Kit.UI("Container", root);
 			Kit.Button("BtnVideoShowClose", popUp.container, 300, 420, popUp.OnClickClose);
 			// Two slots side by side: the slot's image (its "txt" says it is empty), play and delete.
@@ -66,15 +66,6 @@ namespace Player
 			img.sprite = Resources.Load<Sprite>("VideoFrame");
 			Kit.UI("txt", img.transform).gameObject.AddComponent<Text>().text = "No video";
 			return img;
-		}
-
-		static Image Mask(RectTransform root)
-		{
-			RectTransform mask = Kit.UI("Mask", root);
-			mask.sizeDelta = new Vector2(Screen.width, Screen.height);
-			Image image = mask.gameObject.AddComponent<Image>();
-			image.color = new Color(0, 0, 0, 0);
-			return image;
 		}
 	}
 }
