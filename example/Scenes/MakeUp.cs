@@ -61,6 +61,7 @@ namespace Player
 
 			RectTransform finish = Kit.UI("Finish", ui.transform, 0, -400);
 			ui.buttonFinish = Kit.Button("BtnFinish", finish, 60, 0, ui.OnClickFinish);
+			ui.buttonFinish.enabled = false;
 			Kit.UI("glow", finish).gameObject.AddComponent<Image>();
 			ui.doneArrow = Kit.UI("DoneArrow", finish, 0, 60).gameObject;
 			ui.doneArrow.SetActive(false);

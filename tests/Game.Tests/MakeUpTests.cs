@@ -151,6 +151,9 @@ namespace Game.Tests
 		public void FinishComesAfterAllSevenMenusAndEndsThroughTheSkillPopUpInLoadingForMap()
 		{
 			Begin();
+			Tap("BtnFinish");
+			Run(2);
+			Assert.False(PlayerPrefs.HasKey("OpenLv"));
 			Open("Brow");
 			Tap("Brow_1");
 			Step("drag:BrowBrush:brow");
