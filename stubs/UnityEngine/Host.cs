@@ -37,7 +37,7 @@ namespace UnityEngine
 			PlayerPrefs.Reload();
 			Time.time = Time.unscaledTime = 0; Time.timeScale = 1;
 			Input.s_held = Input.s_down = Input.s_up = false;
-			AudioListener.volume = 1;
+			AudioListener.s_volume = 1;
 			EventSystem.current.m_over = null;
 		}
 

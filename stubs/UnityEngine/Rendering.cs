@@ -295,7 +295,12 @@ namespace UnityEngine
 
 	public static class AudioListener
 	{
-		public static float volume { get; set; } = 1f;
+		internal static float s_volume = 1f;
+		public static float volume
+		{
+			get { return s_volume; }
+			set { if (value != s_volume) Host.Trace("volume: " + value); s_volume = value; }
+		}
 		public static bool pause { get; set; }
 	}
 

@@ -130,7 +130,13 @@ namespace UnityEngine.UI
 
 	public class Text : MaskableGraphic
 	{
-		public string text { get; set; } = "";
+		string m_text = "";
+		/// <summary>A change prints one trace line: the player draws nothing, so the trace is the screen.</summary>
+		public string text
+		{
+			get { return m_text; }
+			set { if (value != m_text) Host.Trace("text: " + name + " = " + (value ?? "").Replace("\n", "\\n")); m_text = value; }
+		}
 		public int fontSize { get; set; } = 14;
 	}
 
