@@ -50,13 +50,32 @@ namespace Player
 			return image;
 		}
 
-		/// <summary>A UI button whose click calls the given method, as the scene's inspector wiring does.</summary>
-		public static Button Button(string name, Transform parent, float x, float y, Action onClick = null)
+		/// <summary>A UI button (size by size) whose click calls the given method, as the scene's inspector wiring does.</summary>
+		public static Button Button(string name, Transform parent, float x, float y, Action onClick = null, float size = 100)
 		{
 			Button b = UI(name, parent, x, y).gameObject.AddComponent<Button>();
+			((RectTransform)b.transform).sizeDelta = new Vector2(size, size);
 			b.gameObject.AddComponent<Image>();
 			if (onClick != null) Host.AddPersistentListener(b.onClick, onClick);
 			return b;
+		}
+
+		/// <summary>
+		/// A level's right-side menus (CommonUIManager's): a clip over the screen's right part, in
+		/// which the first menu shows at x 465 and the second at 485; tucked at 0 or less, both lie
+		/// left of it, clipped and out of reach, as in the scene's masked scroll views.
+		/// </summary>
+		public static void Menus(CommonUIManager ui)
+		{
+			RectTransform clip = UI("Menus", ui.transform, Screen.width / 2 - 100, 0);
+			clip.sizeDelta = new Vector2(200, Screen.height);
+			clip.gameObject.AddComponent<RectMask2D>();
+			RectTransform track = UI("Track", clip, -465, 0);
+			ui.firSelectTrans = UI("FirSelect", track);
+			ui.firstContent = UI("FirstContent", ui.firSelectTrans);
+			ui.secSelectTrans = UI("SecSelect", track);
+			ui.secondContent = UI("SecondContent", ui.secSelectTrans);
+			ui.secondContent.gameObject.AddComponent<ContentLayout>();
 		}
 
 		/// <summary>A sprite with a box collider of the given size (world units), as the sprite layer taps it.</summary>
@@ -140,6 +159,15 @@ namespace Player
 			}
 			if (type == typeof(Material)) return new Material(Shader.Find(name));
 			return null;
+		}
+	}
+
+	/// <summary>The layout group of the scene's scroll content: a bar moved into it sits at its origin.</summary>
+	class ContentLayout : MonoBehaviour
+	{
+		void LateUpdate()
+		{
+			foreach (Transform child in transform) child.localPosition = Vector3.zero;
 		}
 	}
 

@@ -65,11 +65,7 @@ namespace Player
 			ui.hideObj3 = Kit.Hidden("HideObj3", ui.transform, -60, 500);
 
 			// The right-side menus slide out from behind the screen's right part.
-			RectTransform menus = Kit.UI("Menus", ui.transform, -100, 0);
-			ui.firSelectTrans = Kit.UI("FirSelect", menus);
-			ui.firstContent = Kit.UI("FirstContent", ui.firSelectTrans);
-			ui.secSelectTrans = Kit.UI("SecSelect", menus);
-			ui.secondContent = Kit.UI("SecondContent", ui.secSelectTrans);
+			Kit.Menus(ui);
 			Kit.Button("BtnBack", ui.secSelectTrans, 0, 450, ui.BackFirSelectByDressUp);
 
 			ui.clothIcons = Bar("ClothIcons", ui, "cloth", 14, view.OnClothClick, view.OnResetClothClick);
@@ -100,9 +96,9 @@ namespace Player
 
 			// The finish button sits on a panel at the right edge that slides in (to -120) with its glow.
 			RectTransform finish = Kit.UI("Finish", Kit.UI("RightEdge", ui.transform, 384, -300), 0, 0);
+			Kit.UI("glow", finish).gameObject.AddComponent<Image>().color = new Color(1, 1, 1, 0);
 			ui.buttonFinish = Kit.Button("BtnFinish", finish, 0, 0, ui.OnClickFinish);
 			ui.buttonFinish.enabled = false;
-			Kit.UI("glow", finish).gameObject.AddComponent<Image>().color = new Color(1, 1, 1, 0);
 			ui.doneArrow = Kit.Hidden("DoneArrow", finish, -100, 0);
 			Kit.Fill(ui);
 
@@ -127,10 +123,10 @@ namespace Player
 		static RectTransform Bar(string name, DressUpUi ui, string kind, int count, Action<GameObject> onItem, Action onReset)
 		{
 			RectTransform bar = Kit.UI(name, ui.transform, 2000, 2000);
-			Kit.Button("Reset" + name, bar, 0, 0, onReset);
+			Kit.Button("Reset" + name, bar, 0, 380, onReset, 60);
 			for (int i = 1; i <= count; i++)
 			{
-				GameObject item = Kit.Button(kind + "_" + i, bar, 0, -140 * i).gameObject;
+				GameObject item = Kit.Button(kind + "_" + i, bar, 0, 380 - 65 * i, null, 60).gameObject;
 				Host.AddPersistentListener(item.GetComponent<Button>().onClick, () => onItem(item));
 				// The last two items of each bar are locked until all content is bought.
 				ToolIconButton icon = item.AddComponent<ToolIconButton>();

@@ -164,11 +164,7 @@ namespace Player
 			progress.gameObject.SetActive(false);
 
 			// The right-side menus: the second one holds the bar of the style step at work.
-			RectTransform menus = Kit.UI("Menus", ui.transform, -100, 0);
-			ui.firSelectTrans = Kit.UI("FirSelect", menus);
-			ui.firstContent = Kit.UI("FirstContent", ui.firSelectTrans);
-			ui.secSelectTrans = Kit.UI("SecSelect", menus);
-			ui.secondContent = Kit.UI("SecondContent", ui.secSelectTrans);
+			Kit.Menus(ui);
 			Kit.Button("BtnBack", ui.secSelectTrans, 0, 450, ui.BackFirSelectByHairUp);
 			ui.hicons = Bar("HairStyleIcons", ui, 6, view.OnHeadStyleClick, view.OnHeadStyleResetClick, 4);
 			ui.hcicons = Bar("HighLightsIcons", ui, 8, view.OnHighLightsClick, view.OnHighLightsResetClick, 1);
@@ -191,9 +187,9 @@ namespace Player
 
 			// The finish button sits on a panel at the right edge that slides in (to -120) with its glow.
 			RectTransform finish = Kit.UI("Finish", Kit.UI("RightEdge", ui.transform, 384, -300), 0, 0);
+			Kit.UI("glow", finish).gameObject.AddComponent<Image>().color = new Color(1, 1, 1, 0);
 			ui.buttonFinish = Kit.Button("BtnFinish", finish, 0, 0, ui.OnClickFinish);
 			ui.buttonFinish.enabled = false;
-			Kit.UI("glow", finish).gameObject.AddComponent<Image>().color = new Color(1, 1, 1, 0);
 			ui.doneArrow = Hidden(Kit.UI("DoneArrow", finish, -100, 0).gameObject);
 			Kit.Fill(ui);
 
@@ -253,10 +249,10 @@ namespace Player
 		static RectTransform Bar(string name, HairUpUi ui, int count, Action<GameObject> onItem, Action onReset, int iconFrom)
 		{
 			RectTransform bar = Kit.UI(name, ui.transform, 2000, 2000);
-			Kit.Button("Reset", bar, 0, 0, onReset);
+			Kit.Button("Reset", bar, 0, 380, onReset);
 			for (int i = 1; i <= count; i++)
 			{
-				GameObject item = Kit.Button("item_" + i, bar, 0, -120 * i).gameObject;
+				GameObject item = Kit.Button("item_" + i, bar, 0, 380 - 100 * i).gameObject;
 				Host.AddPersistentListener(item.GetComponent<Button>().onClick, () => onItem(item));
 				item.AddComponent<ToolIconButton>();
 				if (i >= iconFrom) Kit.UI("Icon", item.transform).gameObject.AddComponent<Image>();

@@ -65,6 +65,7 @@ namespace Player
 			ui.btnStory = (RectTransform)Kit.Button("BtnStory", ui.transform, 180, 450, view.NextComic).transform;
 			ui.btnSound = Kit.UI("BtnSound", ui.transform, 60, 450);
 			ui.btnSound.gameObject.AddComponent<Toggle>();
+			ui.btnSound.gameObject.AddComponent<Image>();
 
 			controller.view = view;
 			controller.uiController = ui;

@@ -50,19 +50,15 @@ namespace Player
 			controller.view = view;
 
 			// The side menus: the first slides in to x 465, the second to 485; both start tucked at 0.
-			RectTransform right = Kit.UI("Right", ui.transform, -465, 0);
-			ui.firSelectTrans = Kit.UI("FirSelect", right);
-			ui.firstContent = Kit.UI("FirstContent", ui.firSelectTrans);
-			ui.secSelectTrans = Kit.UI("SecSelect", right, 0, 0);
-			ui.secondContent = Kit.UI("SecondContent", ui.secSelectTrans);
+			Kit.Menus(ui);
 			ui.barAboutIndex = new List<RectTransform>();
 			ui.barAboutBg = new List<GameObject>();
 			Kit.Button("BtnBack", ui.secSelectTrans, -60, 0, ui.BackFirSelectByMakeUp);
 
 			RectTransform finish = Kit.UI("Finish", ui.transform, 0, -400);
+			Kit.UI("glow", finish).gameObject.AddComponent<Image>();
 			ui.buttonFinish = Kit.Button("BtnFinish", finish, 60, 0, ui.OnClickFinish);
 			ui.buttonFinish.enabled = false;
-			Kit.UI("glow", finish).gameObject.AddComponent<Image>();
 			ui.doneArrow = Kit.UI("DoneArrow", finish, 0, 60).gameObject;
 			ui.doneArrow.SetActive(false);
 

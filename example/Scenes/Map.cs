@@ -113,7 +113,7 @@ namespace Player
 		{
 			RectTransform root = Kit.UI("RoleInfo", null);
 			RoleInfoController info = root.gameObject.AddComponent<RoleInfoController>();
-			info.maskImg = Kit.UI("Mask", root).gameObject.AddComponent<Image>();
+			info.maskImg = Kit.Mask(root);
 			info.container = Kit.UI("Container", root);
 			info.roleImg = Kit.UI("RoleImg", info.container, -150, 200).gameObject.AddComponent<Image>();
 			info.tempImg = Kit.UI("TempImg", info.container, -150, 200).gameObject.AddComponent<Image>();
@@ -141,7 +141,7 @@ namespace Player
 		{
 			RectTransform root = Kit.UI("Country", null);
 			CountryController country = root.gameObject.AddComponent<CountryController>();
-			country.maskImg = Kit.UI("Mask", root).gameObject.AddComponent<Image>();
+			country.maskImg = Kit.Mask(root);
 			country.container = Kit.UI("Container", root);
 			country.bgImg = Kit.UI("Bg", country.container).gameObject.AddComponent<Image>();
 			for (int i = 1; i <= s_flags.Length; i++)
@@ -162,7 +162,7 @@ namespace Player
 		{
 			RectTransform root = Kit.UI("Name", null);
 			NameController name = root.gameObject.AddComponent<NameController>();
-			name.maskImg = Kit.UI("Mask", root).gameObject.AddComponent<Image>();
+			name.maskImg = Kit.Mask(root);
 			name.container = Kit.UI("Container", root);
 			name.nameInput = Kit.UI("NameInput", name.container, 0, 50).gameObject.AddComponent<InputField>();
 			Kit.Button("BtnNameOk", name.container, 0, -100, name.OnClickOk);
@@ -175,7 +175,7 @@ namespace Player
 		{
 			RectTransform root = Kit.UI("Ranking", null);
 			RankingController ranking = root.gameObject.AddComponent<RankingController>();
-			ranking.maskImg = Kit.UI("Mask", root).gameObject.AddComponent<Image>();
+			ranking.maskImg = Kit.Mask(root);
 			ranking.container = Kit.UI("Container", root);
 			ranking.scroll = Kit.UI("Scroll", ranking.container).gameObject.AddComponent<ScrollRect>();
 			ranking.content = Kit.UI("Content", ranking.scroll.transform);

@@ -90,7 +90,7 @@ namespace Player
 
 			// The routine editor rises from below the screen: the six slots, the play button and
 			// the strip of moves that scrolls under the two arrows.
-			ui.bottomDanceRTrans = Kit.UI("DanceEditor", ui.transform, 0, -700);
+			ui.bottomDanceRTrans = Kit.UI("DanceEditor", Kit.UI("BottomEdge", ui.transform, 0, -Screen.height / 2), 0, -700);
 			ui.topDanceRTrans = Kit.UI("TopDance", ui.transform, 0, -935);
 			ui.editorBtnList = new List<Button>();
 			RectTransform[] slotIcons = new RectTransform[6];
@@ -118,8 +118,10 @@ namespace Player
 			for (int i = 1; i <= 12; i++)
 			{
 				ui.skillIconsList.Add(Art("C19_Skill/skill_" + i));
-				Button move = Kit.Button("Action_" + i, ui.bottomRectTrans, -550 + 100 * i, 0);
-				Kit.UI("Icon", move.transform).gameObject.AddComponent<Image>().sprite = ui.skillIconsList[i - 1];
+				Button move = Kit.Button("Action_" + i, ui.bottomRectTrans, -710 + 60 * i, 0, null, 55);
+				Image moveIcon = Kit.UI("Icon", move.transform).gameObject.AddComponent<Image>();
+				moveIcon.rectTransform.sizeDelta = new Vector2(55, 55);
+				moveIcon.sprite = ui.skillIconsList[i - 1];
 				Host.AddPersistentListener(move.onClick, () => view.EditorAnimation(move.gameObject));
 				ui.editorBtnList.Add(move);
 				// The last four moves are locked until all content is bought.
@@ -129,11 +131,7 @@ namespace Player
 			}
 
 			// The right-side menus: floor and bridge before the performance, cheer and trail in it.
-			RectTransform menus = Kit.UI("Menus", ui.transform, -100, 0);
-			ui.firSelectTrans = Kit.UI("FirSelect", menus);
-			ui.firstContent = Kit.UI("FirstContent", ui.firSelectTrans);
-			ui.secSelectTrans = Kit.UI("SecSelect", menus);
-			ui.secondContent = Kit.UI("SecondContent", ui.secSelectTrans);
+			Kit.Menus(ui);
 			Kit.Button("BtnBack", ui.secSelectTrans, 0, 450, ui.BackFirSelectByMatch);
 			ui.barAboutBg = new List<GameObject>();
 			ui.sbtn1 = Category("BtnFloor", ui, 0, ui.OnFloorColorSelect, out ui.colorDoneObj);
@@ -152,9 +150,9 @@ namespace Player
 			ui.barAboutIndex = new List<RectTransform> { ui.floorColorIcons, ui.floorShadeIcons, ui.zsIcons, ui.txIcons };
 
 			RectTransform finish = Kit.UI("Finish", Kit.UI("RightEdge", ui.transform, 384, -300), 0, 0);
+			Kit.UI("glow", finish).gameObject.AddComponent<Image>().color = new Color(1, 1, 1, 0);
 			ui.buttonFinish = Kit.Button("BtnFinish", finish, 0, 0, ui.OnClickFinish);
 			ui.buttonFinish.enabled = false;
-			Kit.UI("glow", finish).gameObject.AddComponent<Image>().color = new Color(1, 1, 1, 0);
 			ui.doneArrow = Kit.Hidden("DoneArrow", finish, -100, 0);
 
 			// The 3-2-1-Go in the middle, and the time bar that drops in from the top.
@@ -166,7 +164,7 @@ namespace Player
 			ui.timeOutGoSr = Art("time_go");
 			ui.timeOutXXSr = Art("time_xx");
 			Kit.UI("TimeSr", ui.timeTrans).gameObject.AddComponent<Image>().sprite = ui.timeOutXXSr;
-			ui.barRectTrans = (RectTransform)SharedPrefabs.Bar("TimeBar", ui.transform).transform;
+			ui.barRectTrans = (RectTransform)SharedPrefabs.Bar("TimeBar", Kit.UI("TopEdge", ui.transform, 0, Screen.height / 2)).transform;
 			ui.barRectTrans.anchoredPosition = new Vector2(0, 175);
 			Kit.Fill(ui);
 
@@ -213,10 +211,10 @@ namespace Player
 		static RectTransform Bar(string name, MatchUi ui, string kind, int count, Action<GameObject> onItem, Action onReset)
 		{
 			RectTransform bar = Kit.UI(name, ui.transform, 2000, 2000);
-			Kit.Button("Reset" + name, bar, 0, 0, onReset);
+			Kit.Button("Reset" + name, bar, 0, 380, onReset);
 			for (int i = 1; i <= count; i++)
 			{
-				GameObject item = Kit.Button(kind + "_" + i, bar, 0, -140 * i).gameObject;
+				GameObject item = Kit.Button(kind + "_" + i, bar, 0, 380 - 110 * i).gameObject;
 				Host.AddPersistentListener(item.GetComponent<Button>().onClick, () => onItem(item));
 				ToolIconButton icon = item.AddComponent<ToolIconButton>();
 				if (i == count) icon.lockObj = Kit.UI("Lock", item.transform).gameObject;

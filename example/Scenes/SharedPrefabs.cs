@@ -28,7 +28,7 @@ namespace Player
 		{
 			RectTransform root = Kit.UI("RateUsPopUp", null);
 			RateUsPopUp popUp = root.gameObject.AddComponent<RateUsPopUp>();
-			popUp.mask = Kit.UI("Mask", root).gameObject.AddComponent<Image>();
+			popUp.mask = Kit.Mask(root);
 			popUp.container = Kit.UI("Container", root);
 			Kit.Button("BtnRate", popUp.container, 0, -100, popUp.OnClickRateUs);
 			Kit.Button("BtnClose", popUp.container, 200, 200, popUp.OnClickClose);
@@ -41,7 +41,7 @@ namespace Player
 		{
 			RectTransform root = Kit.UI("RateUsPopUp2", null);
 			RateUsPopUp2 popUp = root.gameObject.AddComponent<RateUsPopUp2>();
-			popUp.mask = Kit.UI("Mask", root).gameObject.AddComponent<Image>();
+			popUp.mask = Kit.Mask(root);
 			popUp.container = Kit.UI("Container", root);
 			Kit.Button("BtnRate2", popUp.container, 0, -100, popUp.OnClickRateUs);
 			Kit.Button("BtnClose2", popUp.container, 200, 200, popUp.OnClickClose);
@@ -62,7 +62,7 @@ namespace Player
 		{
 			RectTransform root = Kit.UI("RoleJf", null);
 			RoleJfController jf = root.gameObject.AddComponent<RoleJfController>();
-			jf.maskImg = Kit.UI("Mask", root).gameObject.AddComponent<Image>();
+			jf.maskImg = Kit.Mask(root);
 			jf.container = Kit.UI("Container", root);
 			jf.styleTxt = Kit.UI("StyleTxt", jf.container).gameObject.AddComponent<Text>();
 			jf.FitnessTxt = Kit.UI("FitnessTxt", jf.container).gameObject.AddComponent<Text>();

@@ -41,7 +41,7 @@ namespace Player
 			RectTransform root = Kit.UI(name, null);
 			root.gameObject.AddComponent<Canvas>();
 			IapPopUp popUp = root.gameObject.AddComponent<IapPopUp>();
-			popUp.mask = FullScreen("Mask", root);
+			popUp.mask = Kit.Mask(root);
 			popUp.container = Kit.UI("Container", root);
 			Kit.UI("Bg", popUp.container).gameObject.AddComponent<Image>();
 			return popUp;
@@ -53,7 +53,7 @@ namespace Player
 		{
 			RectTransform root = Kit.UI("SceneLocked", null);
 			ScenLockedController lockCtrl = root.gameObject.AddComponent<ScenLockedController>();
-			lockCtrl.mask = FullScreen("Mask", root);
+			lockCtrl.mask = Kit.Mask(root);
 			lockCtrl.lockBtn = Kit.Button("BtnLock", root, 0, 300, lockCtrl.OnClickLock).transform;
 			return root.gameObject;
 		}
@@ -69,13 +69,6 @@ namespace Player
 			root.gameObject.AddComponent<global::BlockLayer>();
 			Kit.UI("Spinner", root).gameObject.AddComponent<LoadingRotateBySelf>();
 			return root.gameObject;
-		}
-
-		static Image FullScreen(string name, Transform parent)
-		{
-			RectTransform r = Kit.UI(name, parent);
-			r.sizeDelta = new Vector2(Screen.width, Screen.height);
-			return r.gameObject.AddComponent<Image>();
 		}
 	}
 }

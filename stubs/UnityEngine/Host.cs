@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 namespace UnityEngine
 {
@@ -140,11 +141,20 @@ namespace UnityEngine
 		}
 		public static Vector2 WorldToScreen(Vector3 world) { return Camera.main != null ? (Vector2)Camera.main.WorldToScreenPoint(world) : (Vector2)world; }
 
-		/// <summary>Presses at a screen point; a UI target gets its pointer-down event.</summary>
-		public static void Press(Vector2 screen, GameObject uiTarget = null)
+		/// <summary>
+		/// Presses at a screen point: the topmost UI graphic there takes it (its pointer-down event)
+		/// and the pointer is over UI; elsewhere the sprites under it may take it. Off the screen
+		/// nothing is pressed.
+		/// </summary>
+		public static void Press(Vector2 screen)
 		{
-			// A UI element that is hidden or shrunk to nothing is not hit, as Unity's raycast misses it.
-			if (uiTarget != null && (!uiTarget.activeInHierarchy || Shrunk(uiTarget.transform))) uiTarget = null;
+			if (screen.x < 0 || screen.y < 0 || screen.x >= Screen.width || screen.y >= Screen.height)
+			{
+				Trace("press: " + screen + " is off the screen");
+				Frame();
+				return;
+			}
+			GameObject uiTarget = UIAt(screen);
 			Trace("press: " + (uiTarget != null ? uiTarget.name : screen.ToString()));
 			Input.mousePosition = screen;
 			Input.s_lastPos = screen;
@@ -154,6 +164,52 @@ namespace UnityEngine
 			EventSystem.current.m_over = uiTarget;
 			if (uiTarget != null) Send<IPointerDownHandler>(uiTarget, h => h.OnPointerDown(Data(screen)));
 			Frame();
+		}
+
+		/// <summary>
+		/// The UI graphic a press at this point meets, as Unity's graphic raycaster finds it: of the
+		/// active raycast targets whose rect holds the point, the last drawn (canvas sorting order,
+		/// then hierarchy order). One hidden or shrunk to nothing is not met.
+		/// </summary>
+		static GameObject UIAt(Vector2 screen)
+		{
+			var drawn = Runtime.LiveObjects().Where(g => g.transform.parent == null).SelectMany(g => Drawn(g.transform)).ToList();
+			return drawn.Where(g => Meets(g, screen)).OrderBy(g => SortingOrder(g.transform)).ThenBy(g => drawn.IndexOf(g)).LastOrDefault();
+		}
+
+		static IEnumerable<GameObject> Drawn(Transform t)
+		{
+			if (!t.gameObject.activeSelf) return Enumerable.Empty<GameObject>();
+			return new[] { t.gameObject }.Concat(t.m_children.ToList().SelectMany(Drawn));
+		}
+
+		static bool Meets(GameObject g, Vector2 screen)
+		{
+			Graphic graphic = g.GetComponent<Graphic>();
+			if (graphic == null || !graphic.enabled || !graphic.raycastTarget || Shrunk(g.transform)) return false;
+			for (Transform t = g.transform; t != null; t = t.parent)
+			{
+				RectMask2D clip = t.GetComponent<RectMask2D>();
+				if ((t == g.transform || (clip != null && clip.enabled)) && !Contains((RectTransform)t, screen)) return false;
+			}
+			return true;
+		}
+
+		static bool Contains(RectTransform rect, Vector2 screen)
+		{
+			Vector2 local;
+			RectTransformUtility.ScreenPointToLocalPointInRectangle(rect, screen, Camera.main, out local);
+			return rect.rect.Contains(local);
+		}
+
+		static int SortingOrder(Transform t)
+		{
+			for (; t != null; t = t.parent)
+			{
+				Canvas c = t.GetComponent<Canvas>();
+				if (c != null && c.sortingOrder != 0) return c.sortingOrder;
+			}
+			return 0;
 		}
 
 		static bool Shrunk(Transform t)
@@ -166,6 +222,7 @@ namespace UnityEngine
 		/// <summary>Moves the held pointer; a pressed UI element gets its drag events.</summary>
 		public static void Move(Vector2 screen)
 		{
+			if (!Input.s_held) { Frame(); return; }
 			Vector2 last = Input.mousePosition;
 			Input.s_lastPos = last;
 			Input.mousePosition = screen;
@@ -184,6 +241,7 @@ namespace UnityEngine
 
 		public static void Release()
 		{
+			if (!Input.s_held) { Frame(); return; }
 			Vector2 screen = Input.mousePosition;
 			Input.s_held = false; Input.s_up = true;
 			Input.s_phase = TouchPhase.Ended;
@@ -212,7 +270,7 @@ namespace UnityEngine
 		public static void Tap(GameObject g)
 		{
 			Trace("tap: " + g.name);
-			Press(ScreenPointOf(g), IsUI(g) ? g : null);
+			Press(ScreenPointOf(g));
 			Release();
 		}
 
@@ -221,7 +279,7 @@ namespace UnityEngine
 		{
 			Trace("drag: " + g.name + " to " + toScreen);
 			Vector2 from = ScreenPointOf(g);
-			Press(from, IsUI(g) ? g : null);
+			Press(from);
 			for (int i = 1; i <= steps; i++) Move(Vector2.Lerp(from, toScreen, i / (float)steps));
 			Release();
 		}

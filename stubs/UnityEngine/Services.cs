@@ -207,7 +207,7 @@ namespace UnityEngine
 			var hits = new List<RaycastHit2D>();
 			foreach (Collider2D c in Object.FindObjectsOfType<Collider2D>())
 			{
-				if (!c.enabled) continue;
+				if (!c.enabled || c.Shrunk) continue;
 				float t;
 				if (Meets(c.bounds, origin, direction.normalized, out t) && t <= distance)
 					hits.Add(new RaycastHit2D { collider = c, distance = t, point = origin + direction.normalized * t });
@@ -248,7 +248,9 @@ namespace UnityEngine
 	{
 		public Vector2 offset { get; set; }
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
-		public bool OverlapPoint(Vector2 p) { return bounds.Contains(p); }
+		public bool OverlapPoint(Vector2 p) { return !Shrunk && bounds.Contains(p); }
+		/// <summary>Scaled to nothing: no ray or point meets it.</summary>
+		internal bool Shrunk { get { Vector3 s = bounds.size; return s.x * s.y < 1e-8f; } }
 	}
 
 	public class BoxCollider2D : Collider2D

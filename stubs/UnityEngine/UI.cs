@@ -104,6 +104,7 @@ namespace UnityEngine.UI
 	public abstract class Graphic : UIBehaviour
 	{
 		public Color color { get; set; } = Color.white;
+		public bool raycastTarget { get; set; } = true;
 		public Material material { get; set; }
 		public RectTransform rectTransform { get { return (RectTransform)transform; } }
 		public void SetNativeSize()
@@ -199,6 +200,10 @@ namespace UnityEngine.UI
 		public string sortingLayerName { get; set; } = "Default";
 		public Camera worldCamera { get; set; }
 	}
+
+	/// <summary>Clips its children to its rect: a press outside it meets none of them.</summary>
+	[RequireComponent(typeof(RectTransform))]
+	public class RectMask2D : UIBehaviour { }
 
 	public class CanvasGroup : Behaviour
 	{

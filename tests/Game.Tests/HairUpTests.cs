@@ -117,6 +117,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void NoTapReachesTheLevelUnderTheSceneLock()
+		{
+			Load("HairUp");
+			Run(3);
+			Tap("BtnClose");
+			Run(1);
+			Tap("Water");
+			Run(1);
+			NoExceptions();
+		}
+
+		[Fact]
 		public void AStepsToolIsLockedUntilTheStepBeforeIsDone()
 		{
 			Open();

@@ -18,13 +18,16 @@ namespace Game.Tests
 			UnlockManager.instance.SaveMapSceneUnlocked("Match");
 			Directory.CreateDirectory(LocalSave);
 			Load("Match");
-			Run(18);
+			Run(20);
 		}
 
 		static void Pick(params int[] moves)
 		{
-			foreach (int m in moves) Tap("Action_" + m);
-			Run(2);
+			foreach (int m in moves)
+			{
+				Tap("Action_" + m);
+				Run(1.6f);
+			}
 		}
 
 		static void Open(string menuButton, float wait = 1.5f)
@@ -122,7 +125,7 @@ namespace Game.Tests
 			Tap("BtnJfClose");
 			Assert.True(PlayerPrefs.GetInt("FloorExe") >= 10);
 			// The pan (12 s) and 3-2-1-Go (4 s); then the trail menu is there during the performance.
-			Run(17);
+			Run(18);
 			Assert.True(Traced("sound: GO"));
 			Assert.Equal(0, PlayerPrefs.GetInt("RoleFans", 0));
 			Open("BtnTrail");

@@ -160,7 +160,7 @@ namespace Game.Tests
 			Run(1);
 			Assert.Equal(Vector3.one, Find("PopUp").transform.localScale);
 			GameObject confirm = Find("Confirm");
-			Host.Press(Host.ScreenPointOf(confirm), confirm);
+			Host.Press(Host.ScreenPointOf(confirm));
 			Run(0.2f);
 			Assert.Equal(0.9f, confirm.transform.localScale.x, 3);
 			Assert.True(Traced("sound: button_common"));
@@ -179,11 +179,12 @@ namespace Game.Tests
 		{
 			LoadLevel();
 			GameObject button = Kit.UI("Btn", Find("Canvas").transform).gameObject;
+			button.AddComponent<Image>();
 			button.AddComponent<UITouchScale>();
 			Vector2 at = Host.ScreenPointOf(button);
-			Host.Press(at, button);
+			Host.Press(at);
 			Host.Release();
-			Host.Press(at, button);
+			Host.Press(at);
 			Run(0.2f);
 			Assert.Equal(0.9f, button.transform.localScale.x, 3);
 			Host.Release();
@@ -258,10 +259,12 @@ namespace Game.Tests
 			LoadLevel();
 			SpriteRenderer more = Kit.Sprite("MoreGame", null, 2, 3, 1, 1);
 			more.gameObject.AddComponent<MoreGameAnim>();
-			Host.Press(Host.ScreenPointOf(more.gameObject), Find("TopBar"));
-			Host.Release();
+			Image cover = Kit.Mask((RectTransform)Find("Canvas").transform);
+			Tap("MoreGame");
 			Run(0.2f);
 			Assert.Equal(1f, more.transform.localScale.x);
+			Object.Destroy(cover.gameObject);
+			Run(0.1f);
 			Tap("MoreGame");
 			Run(0.1f);
 			Assert.InRange(more.transform.localScale.x, 1.02f, 1.0701f);

@@ -18,7 +18,7 @@ namespace Game.Tests
 
 		static LockedPage LoadLockedPage()
 		{
-			Host.RegisterScene("LockedPage", () => { Player.Kit.Canvas(); Player.Kit.Go<LockedPage>("LockedPage"); });
+			Host.RegisterScene("LockedPage", () => { Player.Kit.Camera(); Player.Kit.Canvas(); Player.Kit.Go<LockedPage>("LockedPage"); });
 			Load("LockedPage");
 			Run(3);
 			return Object.FindObjectOfType<LockedPage>();
