@@ -49,6 +49,12 @@ namespace UnityEngine
 			if (Echo) Console.WriteLine(stamped);
 		}
 
+		/// <summary>A text on screen that changes prints one line: the player draws nothing, so the trace is the screen.</summary>
+		internal static void TraceText(string name, string was, string text)
+		{
+			if (text != was) Trace("text: " + name + " = " + (text ?? "").Replace("\n", "\\n"));
+		}
+
 		public static void RegisterScene(string name, Action build) { s_scenes[name] = build; }
 
 		/// <summary>Wires an event to a method of an object, as a scene file does: copies of the object keep it, pointed at the copy.</summary>

@@ -204,7 +204,8 @@ namespace UnityEngine
 
 	public class TextMesh : Component
 	{
-		public string text { get; set; }
+		string m_text;
+		public string text { get { return m_text; } set { Host.TraceText(name, m_text, value); m_text = value; } }
 		public Color color { get; set; } = Color.white;
 	}
 

@@ -132,12 +132,7 @@ namespace UnityEngine.UI
 	public class Text : MaskableGraphic
 	{
 		string m_text = "";
-		/// <summary>A change prints one trace line: the player draws nothing, so the trace is the screen.</summary>
-		public string text
-		{
-			get { return m_text; }
-			set { if (value != m_text) Host.Trace("text: " + name + " = " + (value ?? "").Replace("\n", "\\n")); m_text = value; }
-		}
+		public string text { get { return m_text; } set { Host.TraceText(name, m_text, value); m_text = value; } }
 		public int fontSize { get; set; } = 14;
 	}
 
