@@ -58,12 +58,13 @@ namespace Player
 			return root.gameObject;
 		}
 
-		/// <summary>A screen-wide layer with a spinner, on its own canvas above the others.</summary>
+		/// <summary>A screen-wide layer with a spinner, on its own canvas above the others, placed as Loading is.</summary>
 		[Prefab("BlockLayer")]
 		static GameObject BlockLayer()
 		{
-			RectTransform root = Kit.UI("BlockLayer", null, Screen.width / 2f, Screen.height / 2f);
+			RectTransform root = Kit.UI("BlockLayer", null);
 			root.gameObject.AddComponent<Canvas>().sortingOrder = 100;
+			root.localScale = Vector3.one * (2 * 5.68f / Screen.height);
 			root.sizeDelta = new Vector2(Screen.width, Screen.height);
 			root.gameObject.AddComponent<Image>().color = new Color(0, 0, 0, 0.3f);
 			root.gameObject.AddComponent<global::BlockLayer>();

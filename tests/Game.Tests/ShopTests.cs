@@ -74,6 +74,7 @@ namespace Game.Tests
 			Tap(button);
 			Run(0.5f);
 			Assert.True(HasBlockLayer());
+			Tap(button);
 			Run(1.5f);
 			Assert.False(HasBlockLayer());
 			Tap("BtnRestore");
