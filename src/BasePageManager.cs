@@ -39,7 +39,7 @@ public class BasePageManager : MonoBehaviour {
 	{
 		// Ticks are 100 ns units, so multiplying by 0.0000001 gives seconds and dividing by 60
 		// gives whole minutes.
-		int time = (int)(System.DateTime.Now.Ticks * 0.0000001f / 60.0f);
+		int time = (int)(System.DateTime.Now.Ticks * 0.0000001 / 60.0);
 		PlayerPrefs.SetInt("emotionTime",time);
 		PlayerPrefs.Save ();
 	}

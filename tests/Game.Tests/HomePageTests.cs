@@ -97,5 +97,15 @@ namespace Game.Tests
 			Assert.NotNull(Find("RateUsPopUp2(Clone)"));
 			NoExceptions();
 		}
+
+		[Fact]
+		public void QuitSavesTheTimeToTheMinute()
+		{
+			Load("HomePage");
+			Run(1);
+			long before = System.DateTime.Now.Ticks / System.TimeSpan.TicksPerMinute;
+			Object.FindObjectOfType<HomeController>().SendMessage("OnApplicationQuit");
+			Assert.InRange((long)PlayerPrefs.GetInt("emotionTime"), before, System.DateTime.Now.Ticks / System.TimeSpan.TicksPerMinute);
+		}
 	}
 }
