@@ -1,13 +1,13 @@
 using UnityEngine;
 
 /// <summary>
-/// Input-blocking overlay; only the most recently started instance is tracked.
+/// Input-blocking overlay; only the most recently shown instance is tracked.
 /// </summary>
 public class BlockLayer : MonoBehaviour
 {
     static BlockLayer m_instance;
 
-	void Start()
+	void Awake()
 	{
         m_instance = this;
 	}
@@ -36,8 +36,9 @@ public class BlockLayer : MonoBehaviour
 
 	public void Dispose()
 	{
-        Destroy(m_instance.gameObject);
-        m_instance = null;
+        Destroy(gameObject);
+        if (m_instance == this)
+            m_instance = null;
 	}
 
 }
