@@ -427,7 +427,9 @@ public class IapPopUp : MonoBehaviour
         // of the frame, so the callback still runs.
         mask.DOFade(0, 0.3f).SetDelay(0.3f).OnComplete(() => {
             AudioManager.Instance.volume = m_Vol;
+            Messenger.DispatchEvent("MAP_WINDOW_CLOSE");
             Destroy(gameObject);
+            GameManager.Instance.canDrag = true;
             if(callBack != null)
             {
                 callBack();

@@ -189,5 +189,35 @@ namespace Game.Tests
 			Assert.Equal(1, page.startUps);
 			NoExceptions();
 		}
+
+		[Fact]
+		public void BlockLayerGoesAtOnceAndALateRemoveSparesTheNextOne()
+		{
+			BlockLayer.Show();
+			BlockLayer.Remove();
+			Run(0.1f);
+			Assert.False(HasBlockLayer());
+			BlockLayer.Show();
+			Run(0.1f);
+			BlockLayer.Remove(0.5f);
+			BlockLayer.Show();
+			Run(1);
+			Assert.True(HasBlockLayer());
+			BlockLayer.Remove();
+			Run(0.1f);
+			Assert.False(HasBlockLayer());
+		}
+
+		[Fact]
+		public void VideoUnlockClosesTheOfferAsItsCloseButtonDoes()
+		{
+			LoadLockedPage();
+			Ads.rewardReady = true;
+			Tap("BtnVideo");
+			Run(5);
+			Assert.Null(Find("MiniIapPopup(Clone)"));
+			Assert.True(GameManager.Instance.canDrag);
+			Assert.True(Traced("event: MAP_WINDOW_CLOSE"));
+		}
 	}
 }
