@@ -36,18 +36,18 @@ public class ScrollButtonController : MonoBehaviour {
             {
                 // The bound check only blocks a new tween once the edge is reached; a step can
                 // still carry the target past 0 or 1.
-                if (scrollRect.verticalNormalizedPosition > 0f)
+                if (scrollRect.verticalNormalizedPosition < 1f)
                 {
-                    // Up lowers verticalNormalizedPosition, because in a ScrollRect 1 is the top
+                    // Up raises verticalNormalizedPosition, because in a ScrollRect 1 is the top
                     // and 0 the bottom of the content.
-                    scrollRect.DOVerticalNormalizedPos(scrollRect.verticalNormalizedPosition - disY, 0.4f);
+                    scrollRect.DOVerticalNormalizedPos(scrollRect.verticalNormalizedPosition + disY, 0.4f);
                 }
             }
             else if (direction == Direction.DownBtn)
             {
-                if (scrollRect.verticalNormalizedPosition < 1f)
+                if (scrollRect.verticalNormalizedPosition > 0f)
                 {
-                    scrollRect.DOVerticalNormalizedPos(scrollRect.verticalNormalizedPosition + disY, 0.4f);
+                    scrollRect.DOVerticalNormalizedPos(scrollRect.verticalNormalizedPosition - disY, 0.4f);
                 }
             }
             else if (direction == Direction.RightBtn)
