@@ -71,11 +71,15 @@ public class PopUpUIManager :UIManager
 	protected virtual void Cancel(){
 		Close ();
 	}
+	private bool m_closing;
 	protected virtual void Close(){
+		// A second tap while closing is ignored, so the callback and CAMERA_END come once.
+		if (m_closing) return;
+		m_closing = true;
 		SoundManager.PlayOneShot("UI/pop_up_close");
 		// Shrink (0.2 s delay plus 0.3 s), then a 0.3 s mask fade, then destroy and callback:
 		// about 0.8 s in all.
-		PopUp.DOScale (Vector3.zero, 0.3f).SetDelay(0.2f).SetEase(Ease.OutBack).OnComplete (delegate {					
+		PopUp.DOScale (Vector3.zero, 0.3f).SetDelay(0.2f).SetEase(Ease.InBack).OnComplete (delegate {					
 			Mask.DOFade (0, 0.3f).OnComplete (delegate {
 				Messenger.DispatchEvent (GameManager.CAMERA_END);
 				Destroy (this.gameObject);
