@@ -69,10 +69,10 @@ public class UIButtonDown : MonoBehaviour, IPointerDownHandler
             if (_sound.CompareTo("none") != 0)
             {
                 AudioManager.Instance.PlaySoundEffect(_sound);
-                for (int i = 0; i < this._callBack.Count; i++)
-                {
-                    this._callBack[i]();
-                }
+            }
+            for (int i = 0; i < this._callBack.Count; i++)
+            {
+                this._callBack[i]();
             }
         }
         else if (this._callBack2 != null)
