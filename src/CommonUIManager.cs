@@ -97,7 +97,8 @@ public class CommonUIManager : MonoBehaviour
     }
     public void HideFinishBtn()
     {
-        SetArrowMoveX(doneArrow, false);
+        if (doneArrow != null)
+            SetArrowMoveX(doneArrow, false);
         buttonFinish.enabled = false;
         buttonFinish.transform.parent.DOKill();
         (buttonFinish.transform.parent as RectTransform).DOAnchorPosX(0f, 0.5f).SetEase(Ease.InCubic).OnComplete(new TweenCallback(() =>
@@ -285,7 +286,7 @@ public class CommonUIManager : MonoBehaviour
     {
         Transform cPos = targetTrans.Find("Caracter");
         cPos.GetComponent<RectTransform>().anchoredPosition = pos;
-        GameObject ItemPrefab = new GameObject();
+        GameObject ItemPrefab;
         // Loads the character prefab from Resources and parents it under the Caracter child. It is
         // drawn on the UI sorting layer at order 4, above the text at order 3.
         ItemPrefab = Instantiate(Resources.Load<GameObject>(caracterPath));
