@@ -35,6 +35,9 @@ public class CommonViewManager : MonoBehaviour
 
 	public SpriteRenderer hc3;
 
+	// The running finger loop of FingerPToPByMore or FingerPToPByOneMore, so hiding stops it.
+	private Coroutine m_fingerLoop;
+
 	public virtual void PreLoad()
 	{
 	}
@@ -246,13 +249,13 @@ public class CommonViewManager : MonoBehaviour
 	{
 		if (isShow)
 		{
-			StartCoroutine(FingerMore(fromPosList, toPosList));
+			m_fingerLoop = StartCoroutine(FingerMore(fromPosList, toPosList));
 			return;
 		}
-		// StopCoroutine is given a new iterator object rather than the one that was started, so
-		// the running loop is not found by it; only the DOKill and deactivation below end the
-		// visible hint.
-		StopCoroutine(FingerMore(fromPosList, toPosList));
+		// The loop is stopped by the handle it was started with; a new iterator object would not
+		// be found, and the loop would show the finger again after its wait.
+		if (m_fingerLoop != null)
+			StopCoroutine(m_fingerLoop);
 		finger.DOKill();
 		finger.gameObject.SetActive(false);
 	}
@@ -281,7 +284,7 @@ public class CommonViewManager : MonoBehaviour
 			finger.gameObject.SetActive(false);
 			// Each pass starts the next one when the move finishes, choosing a new random pair
 			// each time; the loop only ends when the tween is killed before it completes.
-			StartCoroutine(FingerMore(fromPosList, toPosList));
+			m_fingerLoop = StartCoroutine(FingerMore(fromPosList, toPosList));
 		});
 	}
 
@@ -345,10 +348,11 @@ public class CommonViewManager : MonoBehaviour
 		if (isShow)
 		{
 			StopAllCoroutines();
-			StartCoroutine(FingerByOneMore(fromPosList, toPos));
+			m_fingerLoop = StartCoroutine(FingerByOneMore(fromPosList, toPos));
 			return;
 		}
-		StopCoroutine(FingerByOneMore(fromPosList, toPos));
+		if (m_fingerLoop != null)
+			StopCoroutine(m_fingerLoop);
 		finger.DOKill();
 		finger.gameObject.SetActive(false);
 	}
@@ -363,7 +367,7 @@ public class CommonViewManager : MonoBehaviour
 		finger.DOLocalMove(toPos, 2f).OnComplete(delegate
 		{
 			finger.gameObject.SetActive(false);
-			StartCoroutine(FingerByOneMore(fromPosList, toPos));
+			m_fingerLoop = StartCoroutine(FingerByOneMore(fromPosList, toPos));
 		});
 	}
 
