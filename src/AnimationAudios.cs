@@ -24,6 +24,10 @@ public class AnimationAudios : MonoBehaviour {
 		if (m_currIndex == -1) {
 			m_audioSource.Stop ();
 		} else {
+			if (m_currIndex < clips.Length) {
+				m_audioSource.clip = clips [m_currIndex];
+				m_audioSource.Play ();
+			}
 			if(onChanage != null)
 				onChanage (m_currIndex);
 		}
