@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using Player;
 using UnityEngine;
@@ -243,14 +244,20 @@ namespace Game.Tests
 			ScrollButtonController up = Kit.Button("UpBtn", scroll.transform, 0, 200).gameObject.AddComponent<ScrollButtonController>();
 			up.scrollRect = scroll;
 			up.disY = 0.25f;
+			ScrollButtonController down = Kit.Button("DownBtn", scroll.transform, 0, -200).gameObject.AddComponent<ScrollButtonController>();
+			down.scrollRect = scroll;
+			down.disY = 0.25f;
+			down.direction = ScrollButtonController.Direction.DownBtn;
 			Run(0.1f);
-			Tap("UpBtn");
+			Tap("DownBtn");
 			Run(0.5f);
 			Assert.Equal(0.75f, scroll.verticalNormalizedPosition, 3);
-			scroll.verticalNormalizedPosition = 0;
 			Tap("UpBtn");
 			Run(0.5f);
-			Assert.Equal(0f, scroll.verticalNormalizedPosition);
+			Assert.Equal(1f, scroll.verticalNormalizedPosition, 3);
+			Tap("UpBtn");
+			Run(0.5f);
+			Assert.Equal(1f, scroll.verticalNormalizedPosition);
 		}
 
 		[Fact]
@@ -317,6 +324,66 @@ namespace Game.Tests
 			Assert.False(snow.Blizzard.activeSelf || snow.FluffySnow.activeSelf);
 			Host.PressGUIButton("Close");
 			Assert.False(snow.FastSnow.activeSelf);
+		}
+
+		[Fact]
+		public void PopUpBaseClosesOnceOnASecondTap()
+		{
+			LoadLevel();
+			int calls = 0;
+			Opener.Open("TakePhoto", () => calls++);
+			Run(1);
+			Tap("Confirm");
+			Tap("Close");
+			Run(2);
+			Assert.Equal(1, calls);
+			Assert.Equal(1, CountTraced("sound: pop_up_close"));
+			Assert.Equal(1, CountTraced("event: CAMERA_END"));
+		}
+
+		[Fact]
+		public void SilentButtonDownStillRunsItsListeners()
+		{
+			LoadLevel();
+			int calls = 0;
+			Kit.Button("Btn", Find("Canvas").transform, 0, 0).gameObject.AddComponent<UIButtonDown>().AddListener(() => calls++, "none");
+			Tap("Btn");
+			Assert.Equal(1, calls);
+			Assert.False(Traced("sound: none"));
+		}
+
+		[Fact]
+		public void FinishButtonHidesWithoutAnArrow()
+		{
+			LoadLevel();
+			CommonUIManager ui = Kit.Go<CommonUIManager>("UI", Find("Canvas").transform);
+			RectTransform finish = Kit.UI("Finish", Find("Canvas").transform, -120, 0);
+			ui.buttonFinish = Kit.Button("BtnFinish", finish, 0, 0);
+			Kit.UI("glow", finish).gameObject.AddComponent<Image>();
+			Run(0.1f);
+			ui.HideFinishBtn();
+			Run(1);
+			Assert.False(ui.buttonFinish.enabled);
+			Assert.Equal(0f, finish.anchoredPosition.x);
+		}
+
+		[Fact]
+		public void FingerHintHiddenWhileItWaitsStaysHidden()
+		{
+			LoadLevel();
+			CommonViewManager view = Kit.Go<CommonViewManager>("View");
+			view.finger = Kit.Go("Finger", view.transform).transform;
+			List<Vector3> from = new List<Vector3> { Vector3.zero };
+			view.FingerPToPByMore(from, new List<Vector3> { Vector3.one }, true);
+			Run(0.05f);
+			view.FingerPToPByMore(from, null, false);
+			Run(0.5f);
+			Assert.False(view.finger.gameObject.activeSelf);
+			view.FingerPToPByOneMore(from, Vector3.one, true);
+			Run(2.15f);
+			view.FingerPToPByOneMore(from, Vector3.one, false);
+			Run(0.5f);
+			Assert.False(view.finger.gameObject.activeSelf);
 		}
 	}
 }
