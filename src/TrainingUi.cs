@@ -779,6 +779,9 @@ public class TrainingUi : CommonUIManager
         m_btnState = TrainingBtnState.None;
         blueBtn.gameObject.SetActive (false);
         redBtn.gameObject.SetActive (false);
+        // A red half left armed would keep the replay's first red pair from being armed.
+        red1Btn.GetComponent<Button> ().enabled = false;
+        red2Btn.GetComponent<Button> ().enabled = false;
         CloseRedLight ();
 
         m_playAnimator = false;

@@ -129,6 +129,28 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ARoundEndedOnOneRedHalfReplaysAndEndsAgain()
+		{
+			Begin(1);
+			// Easy: 5 a half. From 90 a blue button is let go and only one half of a red pair is
+			// hit, so the goal is reached by one red half while the other is still armed.
+			for (int i = 0; i < 100 && Find("ConfirmPopUp(Clone)") == null; i++)
+			{
+				Transform[] live = WaitForButton();
+				bool near = int.Parse(Score) >= 90;
+				if (near && live.Length == 1) { Run(3.1f); continue; }
+				foreach (Transform b in live.Take(near ? 1 : 2)) Host.Tap(b.gameObject);
+				Run(1);
+			}
+			Assert.Equal("100", Score);
+			Tap("BtnYes");
+			Run(1);
+			PlayTo100();
+			Assert.Equal(2, CountTraced("event: EVENT_POPUP"));
+			NoExceptions();
+		}
+
+		[Fact]
 		public void ContinueGivesFitnessPointsThenLoadingGoesToMap()
 		{
 			Begin(1);
