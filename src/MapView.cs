@@ -137,9 +137,8 @@ public class MapView : CommonViewManager
         // one list must be added to the other, or its press and release will never match.
         Vector3 pos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 
-        Vector3 rayDir = pos - Camera.main.transform.position;
-
-        RaycastHit2D[] hitArrays = Physics2D.RaycastAll(pos, rayDir);
+        // A zero direction takes only the colliders under the tap point.
+        RaycastHit2D[] hitArrays = Physics2D.RaycastAll(pos, Vector2.zero);
 
         for (int i = 0; i < hitArrays.Length; i++)
         {
@@ -164,9 +163,8 @@ public class MapView : CommonViewManager
         
         Vector3 pos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 
-        Vector3 rayDir = pos - Camera.main.transform.position;
-
-        RaycastHit2D[] hitArrays = Physics2D.RaycastAll(pos, rayDir);
+        // A zero direction takes only the colliders under the tap point.
+        RaycastHit2D[] hitArrays = Physics2D.RaycastAll(pos, Vector2.zero);
 
         for (int i = 0; i < hitArrays.Length; i++)
         {

@@ -58,6 +58,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ATapOnEmptyMapOpensNoLocationFurtherOut()
+		{
+			Begin();
+			// Halfway from the screen's middle to the dressing room, where nothing lies.
+			Host.Press(Host.WorldToScreen(Find("DressUpObj").transform.position / 2));
+			Host.Release();
+			Run(2);
+			Assert.False(Traced("loading:"));
+			NoExceptions();
+		}
+
+		[Fact]
 		public void SwipingPansThePagesAndSavesCurPage()
 		{
 			Begin();
