@@ -445,6 +445,7 @@ public class MapView : CommonViewManager
         }
 
         saveTex.SetPixels(colors);
+        saveTex.Apply();
 
 
         Vector3 screenPos = Camera.main.WorldToScreenPoint(rolePos.position);
