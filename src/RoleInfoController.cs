@@ -134,7 +134,7 @@ public class RoleInfoController : MonoBehaviour
             
         });
 
-        // Each Show adds the callback again; nothing shown here invokes or removes it.
+        // Called with true once the panel has closed.
         this.OnCallBack += callBack;
     }
 
@@ -154,7 +154,9 @@ public class RoleInfoController : MonoBehaviour
                 Destroy(this.gameObject);
                 // Dragging is re-enabled only at the very end of the close tween.
                 GameManager.Instance.canDrag=true;
-                
+                if (OnCallBack != null)
+                    OnCallBack(true);
+                OnCallBack = null;
             });
         }
     }

@@ -211,6 +211,23 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheProfileAndSkillPanelsCallTheirCallerBackOnceClosed()
+		{
+			Begin();
+			int info = 0, jf = 0;
+			RoleInfoController.CreateAlert().Show(null, null, r => info++);
+			Run(1.5f);
+			Tap("BtnRoleClose");
+			Run(1);
+			RoleJfController.CreateAlert().Show(r => jf++);
+			Run(1.5f);
+			Tap("BtnJfClose");
+			Run(1);
+			Assert.Equal(new[] { 1, 1 }, new[] { info, jf });
+			NoExceptions();
+		}
+
+		[Fact]
 		public void ARankChangeOpensTheRankingAndItsCloseLetsTheMapGoOn()
 		{
 			// Back from a match: more fans, a new rank and a new level to unlock.
