@@ -96,7 +96,9 @@ public class RoleJfController : MonoBehaviour
                 Messenger.DispatchEvent("LV_FINISH");
                 
                 Destroy(this.gameObject);
-                
+                if (OnCallBack != null)
+                    OnCallBack(true);
+                OnCallBack = null;
             });
         }
     }
