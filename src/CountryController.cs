@@ -17,6 +17,7 @@ public class CountryController : MonoBehaviour
     public string bgPath;
 
     bool m_loadCompelete = true;
+    bool m_selected = false;
 
     public event System.Action<bool> OnCallBack;
 
@@ -80,8 +81,8 @@ public class CountryController : MonoBehaviour
             enabled = true;
             GameManager.Instance.canDrag = false;
         });
-        // OnCallBack is never invoked in this class; selection is reported through the
-        // UPDATE_COUNTRY event.
+        // Called once the picker has closed, with true when a country was chosen; the choice is
+        // also announced through the UPDATE_COUNTRY event.
         OnCallBack += callBack;
     }
 
@@ -97,6 +98,9 @@ public class CountryController : MonoBehaviour
         {
             Destroy(gameObject);
             GameManager.Instance.canDrag = true;
+            if (OnCallBack != null)
+                OnCallBack(m_selected);
+            OnCallBack = null;
         });
     }
 
@@ -121,6 +125,7 @@ public class CountryController : MonoBehaviour
         // 12; a name without digits after it makes int.Parse throw.
         string code = obj.name.Substring(obj.name.IndexOf("_") + 1);
         PlayerPrefs.SetInt("RoleCountry", int.Parse(code));
+        m_selected = true;
         Messenger.DispatchEvent("UPDATE_COUNTRY");
         // The close sound plays here, and OnClickClose plays it again.
         OnClickClose();
