@@ -245,6 +245,8 @@ public class ComicView : CommonUIManager
     public void OnClickSkip()
     {
         AudioManager.Instance.PlaySoundEffect("UI/button_common");
+        // The comic takes no more taps, so NoSeeShow cannot cancel the pending skip.
+        showBtn.SetActive(false);
         // The half-second delay lets the click sound play before StopAll cuts all audio and
         // Loading takes over.
         AfterTime(0.5f,()=>
