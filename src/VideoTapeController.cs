@@ -372,6 +372,7 @@ public class VideoTapeController : MonoBehaviour
         else
         {
             Mat imgMat = new Mat((int)m_dataSize.height, (int)m_dataSize.width, OpenCVForUnity.CvType.CV_8UC4);
+            Mat bgrMat = new Mat((int)m_dataSize.height, (int)m_dataSize.width, OpenCVForUnity.CvType.CV_8UC3);
             string path = m_fromPath + "/" + index + ".png";
             LoadOrReplaceTex(path, (Texture2D t2d) =>
                 {
@@ -389,11 +390,15 @@ public class VideoTapeController : MonoBehaviour
                         else
                         {
                             Utils.texture2DToMat(t2d, imgMat);
-                            videoWriter.write(imgMat);
+                            // The MJPG writer takes 3-channel BGR frames.
+                            Imgproc.cvtColor(imgMat, bgrMat, Imgproc.COLOR_RGBA2BGR);
+                            videoWriter.write(bgrMat);
                         }
                     }
                     DestroyObject(t2d);
                     t2d = null;
+                    imgMat.Dispose();
+                    bgrMat.Dispose();
 					imgMat = null;
 
                     if (index < total)

@@ -5,7 +5,8 @@ namespace OpenCVForUnity
 {
 	public static class CvType
 	{
-		/// <summary>8-bit unsigned, 4 channels: depth CV_8U (0) plus (channels - 1) shifted by 3.</summary>
+		/// <summary>8-bit unsigned, 3 or 4 channels: depth CV_8U (0) plus (channels - 1) shifted by 3.</summary>
+		public const int CV_8UC3 = 16;
 		public const int CV_8UC4 = 24;
 
 		internal static int Channels(int type) { return (type >> 3) + 1; }
@@ -23,13 +24,13 @@ namespace OpenCVForUnity
 		}
 	}
 
-	public class Mat
+	public class Mat : System.IDisposable
 	{
 		readonly int m_rows;
 		readonly int m_cols;
 		readonly int m_type;
 		/// <summary>The pixels, row 0 first (the top), cols * channels bytes a row.</summary>
-		internal readonly byte[] data;
+		internal byte[] data;
 
 		public Mat(int rows, int cols, int type)
 		{
@@ -42,5 +43,8 @@ namespace OpenCVForUnity
 		public int rows() { return m_rows; }
 		public int cols() { return m_cols; }
 		internal int channels() { return CvType.Channels(m_type); }
+
+		/// <summary>Releases the pixels; the Mat is not to be used after.</summary>
+		public void Dispose() { data = null; }
 	}
 }

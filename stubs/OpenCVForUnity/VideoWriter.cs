@@ -59,10 +59,25 @@ namespace OpenCVForUnity
 		{
 			if (m_out == null || image == null || image.cols() != m_width || image.rows() != m_height)
 				return;
+			// As OpenCV's MJPEG writer reads them: one channel is grey, three BGR, four BGRA (alpha
+			// dropped). The JPEG encoder takes RGB, so blue and red change places on the way.
+			byte[] pixels = image.data;
+			int ch = image.channels();
+			if (ch >= 3)
+			{
+				pixels = new byte[m_width * m_height * 3];
+				for (int d = 0, s = 0; d < pixels.Length; d += 3, s += ch)
+				{
+					pixels[d] = image.data[s + 2];
+					pixels[d + 1] = image.data[s + 1];
+					pixels[d + 2] = image.data[s];
+				}
+				ch = 3;
+			}
 			byte[] jpeg;
 			using (var ms = new MemoryStream())
 			{
-				new ImageWriter().WriteJpg(image.data, m_width, m_height, (ColorComponents)image.channels(), ms, JpegQuality);
+				new ImageWriter().WriteJpg(pixels, m_width, m_height, (ColorComponents)ch, ms, JpegQuality);
 				jpeg = ms.ToArray();
 			}
 			m_offsets.Add((uint)(m_file.Position - m_moviStart));

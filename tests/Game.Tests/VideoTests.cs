@@ -59,6 +59,16 @@ namespace Game.Tests
 			return new[] { System.BitConverter.ToInt32(b, 48), System.BitConverter.ToInt32(b, 64), System.BitConverter.ToInt32(b, 68) };
 		}
 
+		/// <summary>The first frame of an AVI: the JPEG of its first '00dc' chunk, decoded.</summary>
+		static Color32 FirstFrame(string file)
+		{
+			byte[] b = File.ReadAllBytes(file);
+			int at = System.Text.Encoding.ASCII.GetString(b).IndexOf("00dc");
+			var tex = new Texture2D(1, 1);
+			Assert.True(tex.LoadImage(b.Skip(at + 8).Take(System.BitConverter.ToInt32(b, at + 4)).ToArray()));
+			return tex.GetPixels32()[0];
+		}
+
 		static float Red(Image img) { return img.sprite.texture.GetPixel(0, 0).r * 255; }
 
 		[Fact]
@@ -79,6 +89,11 @@ namespace Game.Tests
 			Run(2.5f);
 			Assert.Null(Find("VideoSave(Clone)"));
 			Assert.Equal(new[] { 12, 16, 24 }, AviHeader(Dir("video1.avi")));
+			// Frame 0's colours as recorded (red 0, green 100, blue 200), not red and blue swapped.
+			Color32 c = FirstFrame(Dir("video1.avi"));
+			Assert.InRange(c.r, 0, 8);
+			Assert.InRange(c.g, 92, 108);
+			Assert.InRange(c.b, 192, 208);
 			Assert.Equal(12, PlayerPrefs.GetInt("Movie1"));
 			Assert.Equal(0, PlayerPrefs.GetInt("SaveSprCount"));
 			Assert.Equal(12, Directory.GetFiles(Dir("MoveSave1")).Length);
