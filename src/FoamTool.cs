@@ -86,6 +86,13 @@ public class FoamTool : BaseTool
             currentTool.ResetAnim();
 
             FoamTool foamTool = currentTool as FoamTool;
+            // Its Update no longer runs, so a drag in progress ends here, not at the mouse-up.
+            if (!string.IsNullOrEmpty(foamTool.m_dragingToolSoundId))
+            {
+                AudioManager.Instance.StopMusicByGUID(foamTool.m_dragingToolSoundId);
+                foamTool.m_dragingToolSoundId = null;
+            }
+            foamTool.m_isMouseMoved = false;
             foamTool.hand.DOKill();
             foamTool.hand.DOFade(0, 0.5f).OnComplete(() =>
             {
@@ -112,7 +119,8 @@ public class FoamTool : BaseTool
 
         if (dragingToolSound && !string.IsNullOrEmpty(m_dragingToolSoundId))
         {
-            AudioManager.Instance.StopMusicByPath(m_dragingToolSoundId);
+            AudioManager.Instance.StopMusicByGUID(m_dragingToolSoundId);
+            m_dragingToolSoundId = null;
         }
 
         tool_default_Image.sprite = m_tool_default_sprite;
@@ -137,6 +145,7 @@ public class FoamTool : BaseTool
                     currentTool = null;
                 }
             }
+            m_isMouseMoved = false;
 
             ClearFoamData();
         }

@@ -1,3 +1,5 @@
+using System.Linq;
+using Player;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -57,6 +59,54 @@ namespace Game.Tests
 			Run(1);
 			Tap("BtnBack");
 			Run(3);
+		}
+
+		/// <summary>A foam tool on a page, picked, then a press and a 40-pixel move: its drag sound loops.</summary>
+		static FoamTool FoamDrag(FoamTool foam = null)
+		{
+			if (foam == null)
+			{
+				Host.RegisterScene("Page", () =>
+				{
+					Kit.Camera();
+					Transform canvas = Kit.Canvas();
+					foam = Kit.UI("Foam", canvas, -200, -400).gameObject.AddComponent<FoamTool>();
+					foam.tool_default_Image = foam.gameObject.AddComponent<Image>();
+					foam.hand = Kit.UI("Hand", canvas).gameObject.AddComponent<Image>();
+					foam.checkData = Kit.Go<ScribbleCheckData>("Zone");
+					foam.foamAddContainer = foam.checkData.transform;
+					foam.foamPrefab = Kit.Go("FoamBubble").transform;
+					foam.dragingToolSound = Resources.Load<AudioClip>("Tools/foam");
+					foam.endDragSoundPath = "Tools/foamEnd";
+				});
+				Load("Page");
+				Run(0.2f);
+			}
+			Tap("Foam");
+			Host.Press(new Vector2(300, 300));
+			Host.Move(new Vector2(340, 300));
+			return foam;
+		}
+
+		static bool DragSoundLoops() { return AudioManager.Instance.GetComponents<AudioSource>().Any(s => s.isPlaying && s.loop); }
+
+		[Fact]
+		public void AFoamDragDeselectedOrResetMidwayStopsItsLoopAndTheNextDragStartsAfresh()
+		{
+			FoamTool foam = FoamDrag();
+			Assert.True(DragSoundLoops());
+			// A rinse drag starting deselects the foam tool while its drag goes on.
+			FoamTool.DisableCurrentFoamTool();
+			Host.Release();
+			Assert.False(DragSoundLoops());
+			// Picking it again is no drag's end.
+			FoamDrag(foam);
+			Assert.False(Traced("sound: foamEnd"));
+			Assert.True(DragSoundLoops());
+			foam.ResetStatus();
+			Assert.False(DragSoundLoops());
+			Host.Release();
+			NoExceptions();
 		}
 
 		[Fact]
