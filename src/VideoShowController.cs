@@ -112,6 +112,11 @@ public class VideoShowController : MonoBehaviour
             maskImg.DOFade(0f, 0.3f).SetDelay(0.3f).OnComplete(() =>
                 {
 					Messenger.DispatchEvent("MAP_WINDOW_CLOSE");
+                    // The window has no choice to report: closing answers false, as the other
+                    // pop-ups' close buttons do.
+                    if (OnCallBack != null)
+                        OnCallBack(false);
+                    OnCallBack = null;
                     Destroy(gameObject);
                     // Drag is restored in the close callback after Destroy is queued; Destroy
                     // takes effect at the end of the frame, so this still runs.

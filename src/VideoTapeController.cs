@@ -140,6 +140,10 @@ public class VideoTapeController : MonoBehaviour
             maskImg.DOFade(0f, 0.3f).SetDelay(0.3f).OnComplete(() =>
                 {
                     Messenger.DispatchEvent("LAST_LV_FINISH");
+                    // Closing answers false, as the other pop-ups' close buttons do.
+                    if (OnCallBack != null)
+                        OnCallBack(false);
+                    OnCallBack = null;
                     Destroy(gameObject);
                 });
 		}

@@ -133,6 +133,23 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ClosingEitherVideoPopUpCallsItsCallbackOnce()
+		{
+			LoadPage();
+			int shown = 0, taped = 0;
+			VideoShowController.CreateAlert().Show(ok => shown++);
+			Run(1);
+			Tap("BtnVideoShowClose");
+			Run(1);
+			VideoTapeController.CreateAlert().Show(ok => taped++);
+			Run(1);
+			Tap("BtnVideoClose");
+			Run(1);
+			Assert.Equal(new[] { 1, 1 }, new[] { shown, taped });
+			NoExceptions();
+		}
+
+		[Fact]
 		public void DeleteWipesTheRecording()
 		{
 			LoadPage();
