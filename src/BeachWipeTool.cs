@@ -161,9 +161,10 @@ public class BeachWipeTool : MonoBehaviour
         if (allComplete)
         {
             AudioManager.Instance.StopMusicByGUID(dragingSoundGUID);
+            particle.Stop();
             m_drag.canDrag = false;
             // Removing the collider and the drag component ends any further interaction with this
-            // tool.
+            // tool, so OnEndDragAction no longer runs.
             Destroy(m_drag.GetComponent<Collider2D>());
             Destroy(m_drag);
             Messenger.DispatchEvent("EVENT_UIEVENT_SET_PROGRESS", 1f, string.Empty);

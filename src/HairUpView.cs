@@ -1313,8 +1313,7 @@ public class HairUpView : CommonViewManager
             targetTrans.GetComponent<BoxCollider2D>().enabled = true;
             toolsTrans.Find("HairstyleTool/RightSpr").gameObject.SetActive(true);
             AudioManager.Instance.PlaySoundEffect("Tools/gou");
-            // Passes HairDye as both the current and next step.
-            UnlockStep(toolsTrans, "HairstyleTool/RightSpr", useToolsTransList[6].GetComponent<SpriteRenderer>(), HairStep.HairDye,HairStep.HairDye);
+            UnlockStep(toolsTrans, "HairstyleTool/RightSpr", useToolsTransList[6].GetComponent<SpriteRenderer>(), HairStep.HighLights,HairStep.HairDye);
         });
     }
 
